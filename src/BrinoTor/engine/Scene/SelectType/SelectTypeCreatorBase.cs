@@ -1,0 +1,7 @@
+namespace Mellero.Engine
+{
+    public abstract class SelectTypeCreatorBase
+    {
+        public abstract MenuItem.SelectTypeBase Create<T>(T action);
+    }
+}
