@@ -4,7 +4,7 @@ using System.Text;
 using System.IO;
 
 using System.Windows.Forms;
-using Mellero.Common.Util;
+using Mellero.Common; using static Mellero.Common.Util;
 
 namespace Mellero.Engine
 {

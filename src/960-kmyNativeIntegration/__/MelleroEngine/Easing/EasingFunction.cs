@@ -342,7 +342,7 @@ namespace Mellero.Engine.Easing
 
             time = time / duration - 1;
 
-            return endValue * (time * time * time * time + 1) + startValue;
+            return -endValue * (time * time * time * time - 1) + startValue;
         }
     }
 
@@ -373,7 +373,7 @@ namespace Mellero.Engine.Easing
 
             time -= 2;
 
-            return endValue / 2 * (time * time * time * time + 2) + startValue;
+            return -endValue / 2 * (time * time * time * time - 2) + startValue;
         }
     }
 }

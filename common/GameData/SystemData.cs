@@ -1,0 +1,6 @@
+namespace Mellero.Common.GameData
+{
+    public class SystemData
+    {
+    }
+}

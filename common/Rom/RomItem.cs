@@ -1,0 +1,10 @@
+using System;
+
+namespace Mellero.Common.Rom
+{
+    public class RomItem
+    {
+        public Guid guId;
+        public string name = "";
+    }
+}

@@ -1,0 +1,6 @@
+namespace Mellero.Engine
+{
+    public class MapCharacter
+    {
+    }
+}

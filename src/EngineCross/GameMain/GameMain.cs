@@ -1,0 +1,121 @@
+using System.IO;
+using Mellero.Common;
+using Mellero.Common.GameData;
+
+namespace Mellero.Engine
+{
+    public class GameMain
+    {
+        public enum Scenes
+        {
+            TITLE,
+            MAP,
+        }
+
+        internal class SoundEffects
+        {
+            internal int select;
+            internal int cancel;
+            internal int decide;
+            internal int item;
+            internal int skill;
+        }
+
+        public const string INPUT_CONFIG_NAME = "input";
+
+        internal static GameMain instance;
+        internal static bool sIsPlayEngine = true;
+        static float elapsedTime;
+
+        internal string gamePath;
+        internal Catalog catalog;
+        internal GameDataManager data;
+        internal SoundEffects se = new SoundEffects();
+        internal MapScene mapScene;
+        internal SceneBase scene;
+        internal int frameCount;
+
+        Scenes? reservedScene;
+        GameSpeedChanger gameSpeedChanger = GameSpeedChanger.GetInstance();
+
+        public GameMain(string gamePath)
+        {
+            instance = this;
+            this.gamePath = gamePath;
+            catalog = Catalog.load(gamePath);
+            GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
+            Input.Initialize(new TextInputConfigStreamer(), Path.Combine(gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION));
+        }
+
+        public static float getElapsedTime()
+        {
+            return elapsedTime;
+        }
+
+        public static void setElapsedTime(float time)
+        {
+            elapsedTime = time;
+        }
+
+        // 60FPS で1フレームを 1 とした経過時間
+        public static float getRelativeParam60FPS()
+        {
+            return elapsedTime * 60f;
+        }
+
+        public void Run()
+        {
+            SharpKmy.Entry.initialize();
+            ChangeScene(Scenes.TITLE);
+            while (SharpKmy.Entry.update())
+            {
+                elapsedTime = SharpKmy.Entry.getElapsedTime();
+                gameSpeedChanger.Update();
+                Input.Update();
+                if (reservedScene != null)
+                {
+                    ChangeScene(reservedScene.Value);
+                }
+                scene.Update();
+                scene.Draw();
+                SharpKmy.Entry.endFrame();
+                frameCount++;
+            }
+            scene.finalize();
+        }
+
+        internal void ReservationChangeScene(Scenes next)
+        {
+            reservedScene = next;
+        }
+
+        void ChangeScene(Scenes next)
+        {
+            reservedScene = null;
+            scene?.finalize();
+            if (next == Scenes.MAP)
+            {
+                mapScene = new MapScene();
+                scene = mapScene;
+            }
+            else
+            {
+                mapScene = null;
+                scene = new TitleScene();
+            }
+            scene.owner = this;
+            scene.initialize();
+        }
+
+        internal void StartNewGame()
+        {
+            data = GameDataManager.CreateNew(catalog);
+            ReservationChangeScene(Scenes.MAP);
+        }
+
+        internal void DoSave(int index)
+        {
+            GameDataManager.Save(data, index);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using Mellero.Engine;
+using Xunit;
+
+namespace Mellero.Tests
+{
+    public class PlayerStartTests
+    {
+        // 見本のゲームを一時フォルダに写し、標準入力の代わりに keys を与えて最後まで走らせる
+        internal static GameMain Play(string keys, out string output)
+        {
+            var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(gamePath);
+            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
+                File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
+            var writer = new StringWriter();
+            SharpKmy.Entry.setInput(new StringReader(keys));
+            SharpKmy.Entry.setOutput(writer);
+            var game = new GameMain(gamePath);
+            game.Run();
+            output = writer.ToString();
+            return game;
+        }
+
+        [Fact]
+        public void StartLoadsTheGameShowsTheTitleAndNewGameOpensTheFirstMap()
+        {
+            string output;
+            var game = Play("Z\n", out output);
+
+            Assert.Equal("Mellero Sample Quest", game.catalog.getGameSettings().name);
+            Assert.Contains("Mellero Sample Quest", output);
+            Assert.True(game.frameCount > 1);
+            Assert.IsType<MapScene>(game.scene);
+            Assert.Equal("Village of Mellero", game.mapScene.map.name);
+            Assert.Contains("Village of Mellero", output);
+            Assert.Equal(3, game.data.party.Players.Count);
+        }
+
+        [Fact]
+        public void KeysOutsideTheBindingsDoNothing()
+        {
+            string output;
+            var game = Play("Q\nUp\n", out output);
+
+            Assert.IsType<TitleScene>(game.scene);
+        }
+    }
+}
