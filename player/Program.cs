@@ -4,9 +4,9 @@ using Mellero.Engine;
 
 namespace Mellero.Player
 {
-    static class Program
+    public static class Program
     {
-        static int Main(string[] args)
+        public static int Main(string[] args)
         {
             var gamePath = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game");
             new GameMain(gamePath).Run();

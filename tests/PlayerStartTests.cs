@@ -17,10 +17,9 @@ namespace Mellero.Tests
             var writer = new StringWriter();
             SharpKmy.Entry.setInput(new StringReader(keys));
             SharpKmy.Entry.setOutput(writer);
-            var game = new GameMain(gamePath);
-            game.Run();
+            Assert.Equal(0, Mellero.Player.Program.Main(new[] { gamePath }));
             output = writer.ToString();
-            return game;
+            return GameMain.instance;
         }
 
         [Fact]
