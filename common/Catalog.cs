@@ -8,7 +8,7 @@ using Mellero.Common.Rom;
 namespace Mellero.Common
 {
     [XmlRoot("game")]
-    public class Catalog
+    public partial class Catalog
     {
         public const string FILE_NAME = "game.xml";
         public const int ROM_VERSION = 1;

@@ -3,6 +3,9 @@ using System.IO;
 using Mellero.Engine;
 using Xunit;
 
+// the engine keeps its input, settings and device stand-ins in static state
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Mellero.Tests
 {
     public class PlayerStartTests

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 
 namespace Mellero.Engine
 {
@@ -37,9 +38,13 @@ namespace Mellero.Engine
         static Dictionary<GameState, int> prevActions = new Dictionary<GameState, int>();
         static Dictionary<int, int> holdFrames = new Dictionary<int, int>();
 
-        public static void Initialize(IInputConfigStreamer streamer, string fileName)
+        public static void Initialize(IInputConfigStreamer streamer, string fileName, string padConfigPath)
         {
             bindProperties = streamer.Read(fileName).BindProperties;
+            Config.Initialize(padConfigPath, Properties.Resources.defaultPadConfig);
+            if (!File.Exists(padConfigPath))
+                Config.Save();
+            Config.KeyAssign();
             nowActions.Clear();
             prevActions.Clear();
             holdFrames.Clear();

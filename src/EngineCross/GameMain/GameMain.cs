@@ -22,6 +22,7 @@ namespace Mellero.Engine
         }
 
         public const string INPUT_CONFIG_NAME = "input";
+        public const string PAD_CONFIG_NAME = "padConfig.xml";
 
         internal static GameMain instance;
         internal static bool sIsPlayEngine = true;
@@ -44,7 +45,7 @@ namespace Mellero.Engine
             this.gamePath = gamePath;
             catalog = Catalog.load(gamePath);
             GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
-            Input.Initialize(new TextInputConfigStreamer(), Path.Combine(gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION));
+            Input.Initialize(new TextInputConfigStreamer(), Path.Combine(gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION), Path.Combine(gamePath, PAD_CONFIG_NAME));
         }
 
         public static float getElapsedTime()
