@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using Mellero.Common.Resource;
 using Mellero.Common.Rom;
 
 namespace Mellero.Common
@@ -21,6 +22,8 @@ namespace Mellero.Common
 
         [XmlArray("items")]
         [XmlArrayItem(typeof(GameSettings)), XmlArrayItem(typeof(Map)), XmlArrayItem(typeof(Cast))]
+        [XmlArrayItem(typeof(NItem)), XmlArrayItem(typeof(NSkill)), XmlArrayItem(typeof(Condition))]
+        [XmlArrayItem(typeof(Texture)), XmlArrayItem(typeof(Icon)), XmlArrayItem(typeof(SliceAnimationSet)), XmlArrayItem(typeof(NSprite)), XmlArrayItem(typeof(NSpriteSet))]
         public List<RomItem> items = new List<RomItem>();
 
         public static Catalog load(string gameDir)

@@ -14,6 +14,39 @@ namespace Mellero.Common.GameData
         public Guid currentMap;
         public int x;
         public int z;
+        public DateTime saveDate;
+
+        public class StartPoint
+        {
+            public Guid map;
+            public int x;
+            public int z;
+        }
+
+        [System.Xml.Serialization.XmlIgnore]
+        public StartPoint start
+        {
+            get
+            {
+                return new StartPoint { map = currentMap, x = x, z = z };
+            }
+        }
+
+        private System.Collections.Generic.IEnumerable<Hero> AllHeroes()
+        {
+            foreach (var hero in party.Players)
+            {
+                yield return hero;
+            }
+            foreach (var hero in party.Reserves)
+            {
+                yield return hero;
+            }
+            if (party.Trainer != null)
+            {
+                yield return party.Trainer;
+            }
+        }
 
         public static GameDataManager CreateNew(Catalog catalog)
         {
@@ -21,8 +54,17 @@ namespace Mellero.Common.GameData
             var data = new GameDataManager();
             foreach (var guid in gs.party)
             {
-                data.party.Players.Add(new Hero(catalog.getItemFromGuid<Cast>(guid)));
+                data.party.Players.Add(new Hero(catalog.getItemFromGuid<Cast>(guid), catalog));
             }
+            foreach (var guid in gs.reserve)
+            {
+                data.party.Reserves.Add(new Hero(catalog.getItemFromGuid<Cast>(guid), catalog));
+            }
+            foreach (var start in gs.startItems)
+            {
+                data.party.AddItem(catalog.getItemFromGuid<NItem>(start.item), start.num);
+            }
+            data.party.money = gs.startMoney;
             data.currentMap = gs.startMap;
             data.x = gs.startX;
             data.z = gs.startZ;
@@ -37,6 +79,15 @@ namespace Mellero.Common.GameData
         public static void Save(GameDataManager data, int index)
         {
             Directory.CreateDirectory(sSaveDir);
+            foreach (var hero in data.AllHeroes())
+            {
+                hero.PrepareSave();
+            }
+            foreach (var stack in data.party.Items)
+            {
+                stack.itemGuid = stack.item == null ? Guid.Empty : stack.item.guId;
+            }
+            data.saveDate = DateTime.Now;
             using (var stream = new FileStream(GetSavePath(index), FileMode.Create))
             {
                 new XmlSerializer(typeof(GameDataManager)).Serialize(stream, data);
@@ -54,10 +105,15 @@ namespace Mellero.Common.GameData
             {
                 data = (GameDataManager)new XmlSerializer(typeof(GameDataManager)).Deserialize(stream);
             }
-            foreach (var hero in data.party.Players)
+            foreach (var hero in data.AllHeroes())
             {
-                hero.rom = catalog.getItemFromGuid<Cast>(hero.romGuid);
+                hero.Resolve(catalog);
             }
+            foreach (var stack in data.party.Items)
+            {
+                stack.item = catalog.getItemFromGuid<NItem>(stack.itemGuid);
+            }
+            data.party.Items.RemoveAll(x => x.item == null);
             return data;
         }
     }

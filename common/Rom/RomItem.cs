@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 
 namespace Mellero.Common.Rom
 {
@@ -6,5 +7,19 @@ namespace Mellero.Common.Rom
     {
         public Guid guId;
         public string name = "";
+        public string description = "";
+
+        [XmlIgnore]
+        public string Name
+        {
+            get
+            {
+                return name;
+            }
+            set
+            {
+                name = value;
+            }
+        }
     }
 }

@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using SharpKmyMath;
-using Vector2 = SharpKmyMath.Vector2;
+using Vector2 = SharpKmyMath.Vector2; using Rectangle = Microsoft.Xna.Framework.Rectangle;
 
 namespace Mellero.Engine
 {

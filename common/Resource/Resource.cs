@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using Mellero.Common.Rom;
+
+namespace Mellero.Common.Resource
+{
+    public class GfxResourceBase : RomItem
+    {
+        public string path = "";
+        public ResourceRef gfxResourceId = new ResourceRef();
+    }
+
+    public class ResourceRef
+    {
+        public Guid guId;
+
+        public ResourceRef()
+        {
+        }
+
+        public ResourceRef(Guid guId)
+        {
+            this.guId = guId;
+        }
+
+        public GfxResourceBase getResource()
+        {
+            return getResource(Catalog.sInstance);
+        }
+
+        public GfxResourceBase getResource(Catalog catalog)
+        {
+            if (catalog == null)
+            {
+                catalog = Catalog.sInstance;
+            }
+            if (catalog == null || guId == Guid.Empty)
+            {
+                return null;
+            }
+            return catalog.getItemFromGuid(guId) as GfxResourceBase;
+        }
+
+        public static implicit operator Guid(ResourceRef r)
+        {
+            return r == null ? Guid.Empty : r.guId;
+        }
+    }
+
+    public class Texture : GfxResourceBase
+    {
+        public enum CommonTexture
+        {
+            Blank20x20x6,
+            CURSOR,
+            PAGE_ICON,
+            ItemPageIcon = PAGE_ICON,
+            Texture5,
+            WINDOW,
+            SELECTED_BOX,
+            UNSELECTED_BOX,
+        }
+
+        public enum Slice
+        {
+            NONE,
+            Three,
+            slice_mode1 = Three,
+            Horizontal,
+            GRID,
+            Nine,
+        }
+
+        public enum Shape
+        {
+            Rect,
+            Circle,
+        }
+
+        public Slice slice = Slice.NONE;
+        public int hsliceParam = 1;
+        public int vsliceParam = 1;
+        public Shape shape = Shape.Rect;
+
+        [XmlIgnore]
+        private SharpKmyGfx.Texture texture;
+
+        public void attachTexture(SharpKmyGfx.Texture texture)
+        {
+            this.texture = texture;
+        }
+
+        public SharpKmyGfx.Texture getTexture()
+        {
+            return texture;
+        }
+
+        public static Guid GetCommonTextureGuid(CommonTexture kind)
+        {
+            return new Guid("00000000-0000-0000-00ff-" + ((int)kind + 1).ToString("x12"));
+        }
+
+        public static Texture getDefaultCommonTexture(CommonTexture kind)
+        {
+            var guid = GetCommonTextureGuid(kind);
+            var tex = Catalog.sInstance == null ? null : Catalog.sInstance.getItemFromGuid(guid) as Texture;
+            if (tex == null)
+            {
+                tex = new Texture();
+                tex.guId = guid;
+                tex.name = kind.ToString();
+                tex.path = "res/system/" + kind.ToString() + ".png";
+                if (kind == CommonTexture.Texture5)
+                {
+                    tex.slice = Slice.GRID;
+                    tex.hsliceParam = 6;
+                    tex.vsliceParam = 1;
+                }
+            }
+            return tex;
+        }
+    }
+
+    public class Icon : GfxResourceBase
+    {
+        public class Ref
+        {
+            public Guid guId;
+            public int x;
+            public int y;
+
+            public Ref()
+            {
+            }
+
+            public Ref(Guid guId, int x, int y)
+            {
+                this.guId = guId;
+                this.x = x;
+                this.y = y;
+            }
+        }
+    }
+
+    public class Character : GfxResourceBase
+    {
+    }
+
+    public class SliceAnimationSet : GfxResourceBase
+    {
+        public class Item
+        {
+            public string name = "";
+            public ResourceRef texture = new ResourceRef();
+        }
+
+        public List<Item> items = new List<Item>();
+    }
+
+    public class NSprite : GfxResourceBase
+    {
+        public class PosDef
+        {
+            public float x;
+            public float y;
+        }
+
+        public class ScaleDef
+        {
+            public float x = 1;
+            public float y = 1;
+        }
+
+        public class NodeDef
+        {
+            public ResourceRef texture = new ResourceRef();
+            public PosDef pos;
+            public ScaleDef scale;
+        }
+
+        public List<NodeDef> nodes = new List<NodeDef>();
+    }
+
+    public class NSpriteSet : GfxResourceBase
+    {
+        public class Motion
+        {
+            public Guid guId;
+            public string name = "";
+            public ResourceRef sprite = new ResourceRef();
+        }
+
+        public List<Motion> motions = new List<Motion>();
+    }
+}

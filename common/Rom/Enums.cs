@@ -1,0 +1,62 @@
+namespace Mellero.Common.Rom
+{
+    // equipment slot kinds; the value is the hero's equipment slot (Hero.equipments index)
+    public enum ItemType
+    {
+        Weapon,
+        WEAPON = Weapon,
+        SHIELD,
+        Shield = SHIELD,
+        HELMET,
+        EqupHead = HELMET,
+        PROTECTOR,
+        Armor = PROTECTOR,
+        EqupBody = PROTECTOR,
+        ACCESSORY,
+        Accessory1 = ACCESSORY,
+        EqupAcce = ACCESSORY,
+        Accessory2,
+        EqupAcce2 = Accessory2,
+        Shoes,
+        MAX,
+        ItemActionHold,
+    }
+
+    public enum TargetType
+    {
+        None,
+        Self,
+        FriendOnly,
+        FriendAll,
+        FRIEND = FriendAll,
+        MyAll = FriendAll,
+        MyAlive,
+        MyDead,
+        EnemyOnly,
+        EnemyAll,
+        EnemyRandomAll,
+        EnemyDead,
+        All,
+        ALL = All,
+        ArenaAll = All,
+        ArenaRandomAll,
+    }
+
+    public class SkillInfo
+    {
+        public System.Guid skill;
+        public int level = 1;
+    }
+
+    public class DropInfo
+    {
+        public System.Guid item;
+        public int percent = 100;
+    }
+
+    public class ConditionRecovery
+    {
+        public System.Guid condition;
+        public int value = 1;
+    }
+}

@@ -1,0 +1,28 @@
+namespace Mellero.Engine
+{
+    // 音の窓口: この環境には音の装置がないので、音量だけを保つ
+    public static class Audio
+    {
+        public static float bgmMasterVolume = 1f;
+        public static float seMasterVolume = 1f;
+
+        public static int LoadSound(string path, bool loop)
+        {
+            return -1;
+        }
+
+        public static void PlaySound(int soundId)
+        {
+        }
+
+        public static void PlaySound(int soundId, float pan, float volume, float tempo)
+        {
+        }
+
+        public static void setMasterVolume(float bgm, float se)
+        {
+            bgmMasterVolume = bgm;
+            seMasterVolume = se;
+        }
+    }
+}
