@@ -38,6 +38,7 @@ namespace Mellero.Tests
             Assert.Equal("Village of Mellero", game.mapScene.map.name);
             Assert.Contains("Village of Mellero", output);
             Assert.Equal(3, game.data.party.Players.Count);
+            Assert.True(game.data.system.playTime > 0);
         }
 
         [Fact]

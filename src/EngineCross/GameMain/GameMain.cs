@@ -72,6 +72,10 @@ namespace Mellero.Engine
             {
                 elapsedTime = SharpKmy.Entry.getElapsedTime();
                 gameSpeedChanger.Update();
+                if (data != null)
+                {
+                    data.system.playTime += elapsedTime;
+                }
                 Input.Update();
                 if (reservedScene != null)
                 {
