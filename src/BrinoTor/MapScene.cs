@@ -3,7 +3,7 @@ using Mellero.Common.Rom;
 
 namespace Mellero.Engine
 {
-    public class MapScene : SceneBase
+    public partial class MapScene : SceneBase
     {
         internal Map map;
         TextDrawer textDrawer;
