@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Mellero.Engine;
 using Xunit;
@@ -13,12 +14,35 @@ namespace Mellero.Tests
         // 見本のゲームを一時フォルダに写し、標準入力の代わりに keys を与えて最後まで走らせる
         internal static GameMain Play(string keys, out string output)
         {
+            return Play(new StringReader(keys), out output);
+        }
+
+        // 標準入力の代わり: 文字列はキーの行、Action はその時点でテストが行う操作
+        internal class ScriptedInput : TextReader
+        {
+            readonly Queue<object> steps;
+
+            internal ScriptedInput(params object[] steps)
+            {
+                this.steps = new Queue<object>(steps);
+            }
+
+            public override string ReadLine()
+            {
+                while (steps.Count > 0 && steps.Peek() is Action)
+                    ((Action)steps.Dequeue())();
+                return steps.Count > 0 ? (string)steps.Dequeue() : null;
+            }
+        }
+
+        internal static GameMain Play(TextReader keys, out string output)
+        {
             var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(gamePath);
             foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
                 File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
             var writer = new StringWriter();
-            SharpKmy.Entry.setInput(new StringReader(keys));
+            SharpKmy.Entry.setInput(keys);
             SharpKmy.Entry.setOutput(writer);
             Assert.Equal(0, Mellero.Player.Program.Main(new[] { gamePath }));
             output = writer.ToString();

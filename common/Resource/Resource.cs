@@ -93,6 +93,10 @@ namespace Mellero.Common.Resource
 
         public SharpKmyGfx.Texture getTexture()
         {
+            if (texture == null)
+            {
+                texture = SharpKmyGfx.Texture.load(path);
+            }
             return texture;
         }
 

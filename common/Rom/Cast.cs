@@ -99,7 +99,7 @@ namespace Mellero.Common.Rom
             var accessory = EquipAccessory ?? new Guid[0];
             return new Guid[]
             {
-                EquipWeapon, EquipArm, equipHead, EquipBody,
+                EquipWeapon, EquipArm, EquipBody, equipHead,
                 accessory.Length > 0 ? accessory[0] : Guid.Empty,
                 accessory.Length > 1 ? accessory[1] : Guid.Empty,
             };

@@ -65,63 +65,67 @@ namespace Mellero.Common.Rom
         public MenuSettings titleSplashSettings = new MenuSettings();
         public MenuSettings titleSettings = new MenuSettings();
         public MenuSettings newControlMenuSettiings = new MenuSettings();
+
+        public class Glossary
+        {
+            public string newGame = "New Game";
+            public string item = "Items";
+            public string skill = "Skills";
+            public string equipment = "Equipment";
+            public string status = "Status";
+            public string save = "Save";
+            public string config = "Settings";
+            public string exit = "Quit";
+            public string close = "Close";
+            public string member = "Party";
+            public string dictionary = "Bestiary";
+            public string map = "Map";
+            public string yes = "Yes";
+            public string no = "No";
+            public string askOverwrite = "Overwrite this save?";
+            public string askExitGame = "Return to the title?";
+            public string saved = "Saved.";
+            public string saveData = "Save ";
+            public string whoUseItOn = "Use it on whom?";
+            public string inventoryFullRemoveEquip = "The inventory is full.";
+            public string noItem = "No items";
+            public string noSkill = "No skills";
+            public string removeItem = "(Remove)";
+            public string nothing = "---";
+            public string normal = "Normal";
+            public string ailments = "Ailments";
+            public string skillTotal = "{0} skills";
+            public string level = "Lv";
+            public string hp = "HP";
+            public string mp = "MP";
+            public string exp = "EXP";
+            public string attackPower = "Attack";
+            public string defense = "Defense";
+            public string magic = "Magic";
+            public string speed = "Speed";
+            public string elementAttackPower = "Element attack";
+            public string dexterity = "Dexterity";
+            public string evasion = "Evasion";
+            public string nextLevel = "Next level";
+            public string bgm = "BGM";
+            public string se = "SE";
+            public string message_speed = "Message speed";
+            public string message_slow = "Slow";
+            public string message_normal = "Normal";
+            public string message_fast = "Fast";
+            public string message_moment = "Instant";
+            public string cursor_position = "Cursor";
+            public string config_memory = "Remember";
+            public string config_not_memory = "Reset";
+            public string restore_defaults = "Restore defaults";
+            public string member_party = "Party";
+            public string member_other = "Reserve";
+        }
     }
 
     public class StartItem
     {
         public Guid item;
         public int num = 1;
-    }
-
-    public class Glossary
-    {
-        public string newGame = "New Game";
-        public string item = "Items";
-        public string skill = "Skills";
-        public string equipment = "Equipment";
-        public string status = "Status";
-        public string save = "Save";
-        public string config = "Settings";
-        public string exit = "Quit";
-        public string close = "Close";
-        public string member = "Party";
-        public string dictionary = "Bestiary";
-        public string map = "Map";
-        public string yes = "Yes";
-        public string no = "No";
-        public string askOverwrite = "Overwrite this save?";
-        public string askExitGame = "Return to the title?";
-        public string saved = "Saved.";
-        public string saveData = "Save ";
-        public string whoUseItOn = "Use it on whom?";
-        public string inventoryFullRemoveEquip = "The inventory is full.";
-        public string noItem = "No items";
-        public string noSkill = "No skills";
-        public string removeItem = "(Remove)";
-        public string nothing = "---";
-        public string normal = "Normal";
-        public string ailments = "Ailments";
-        public string skillTotal = "{0} skills";
-        public string level = "Lv";
-        public string hp = "HP";
-        public string mp = "MP";
-        public string exp = "EXP";
-        public string attackPower = "Attack";
-        public string defense = "Defense";
-        public string magic = "Magic";
-        public string speed = "Speed";
-        public string bgm = "BGM";
-        public string se = "SE";
-        public string message_speed = "Message speed";
-        public string message_slow = "Slow";
-        public string message_normal = "Normal";
-        public string message_fast = "Fast";
-        public string message_moment = "Instant";
-        public string cursor_position = "Cursor";
-        public string config_memory = "Remember";
-        public string config_not_memory = "Reset";
-        public string restore_defaults = "Restore defaults";
-        public string member_party = "Party";
-        public string member_other = "Reserve";
     }
 }

@@ -1,4 +1,5 @@
 using Mellero.Common.Resource;
+using Microsoft.Xna.Framework;
 
 namespace Mellero.Engine
 {
@@ -6,6 +7,7 @@ namespace Mellero.Engine
     {
         internal MapScene owner;
         internal GfxResourceBase graphic;
+        internal Vector3 pos;
 
         internal MapCharacter()
         {

@@ -11,11 +11,7 @@ namespace Mellero.Engine
             return -1;
         }
 
-        public static void PlaySound(int soundId)
-        {
-        }
-
-        public static void PlaySound(int soundId, float pan, float volume, float tempo)
+        public static void PlaySound(int soundId, float pan = 0f, float volume = 1f, float tempo = 1f)
         {
         }
 

@@ -50,12 +50,12 @@ namespace Mellero.Engine
 
         public static int GetImageWidth(Texture texture)
         {
-            return texture == null ? 0 : SharpKmyGfx.Texture.load(texture.path).getWidth();
+            return texture == null ? 0 : texture.getTexture().getWidth();
         }
 
         public static int GetImageHeight(Texture texture)
         {
-            return texture == null ? 0 : SharpKmyGfx.Texture.load(texture.path).getHeight();
+            return texture == null ? 0 : texture.getTexture().getHeight();
         }
 
         public static void DrawImage(Texture texture, Rectangle dest, Rectangle src)

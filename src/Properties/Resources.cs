@@ -5,6 +5,18 @@ namespace Mellero.Engine.Properties
         internal static string str_Warning = "Warning";
         internal static string str_WarnimgCantFindFile2 = "Could not find the file {0}.";
         internal static string str_WarnimgConfigFileLine = "{0}: these lines could not be read: {1}";
+        internal static string str_WarningCantFindFile = "Could not find the file {0}.{1}The default settings are used.";
+        internal static string str_WarningBrokenFile = "The file {0} could not be read.{1}The default settings are used.";
+        internal static string defaultMenuItems =
+            "<?xml version=\"1.0\" encoding=\"utf-8\"?><menuitems>" +
+            "<menuitem><position_x>0</position_x><position_y>0</position_y><width>160</width><height>40</height><type>ITEM</type></menuitem>" +
+            "<menuitem><position_x>0</position_x><position_y>40</position_y><width>160</width><height>40</height><type>SKILL</type></menuitem>" +
+            "<menuitem><position_x>0</position_x><position_y>80</position_y><width>160</width><height>40</height><type>EQUIP</type></menuitem>" +
+            "<menuitem><position_x>0</position_x><position_y>120</position_y><width>160</width><height>40</height><type>SAVE</type></menuitem>" +
+            "<menuitem><position_x>0</position_x><position_y>160</position_y><width>160</width><height>40</height><type>CONFIG</type></menuitem>" +
+            "<menuitem><position_x>0</position_x><position_y>200</position_y><width>160</width><height>40</height><type>EXIT</type></menuitem>" +
+            "<menuitem><position_x>0</position_x><position_y>240</position_y><width>160</width><height>40</height><type>CLOSE</type></menuitem>" +
+            "</menuitems>";
         internal static string defaultPadConfig =
             "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
             "<Config><IsUseVirtualPad>true</IsUseVirtualPad><ControlPadAssignList>" +

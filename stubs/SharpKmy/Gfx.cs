@@ -106,6 +106,14 @@ namespace SharpKmyGfx
         {
         }
 
+        public void addRef()
+        {
+        }
+
+        public void removeRef()
+        {
+        }
+
         public void Release()
         {
         }

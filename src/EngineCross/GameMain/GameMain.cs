@@ -42,10 +42,12 @@ namespace Mellero.Engine
         public GameMain(string gamePath)
         {
             instance = this;
-            this.gamePath = gamePath;
-            catalog = Catalog.load(gamePath);
-            GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
-            Input.Initialize(new TextInputConfigStreamer(), Path.Combine(gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION), Path.Combine(gamePath, PAD_CONFIG_NAME));
+            this.gamePath = Path.GetFullPath(gamePath);
+            // windowParameters.xml や res/ などフォルダなしで書かれたファイルはゲームのフォルダのもの
+            Directory.SetCurrentDirectory(this.gamePath);
+            catalog = Catalog.load(this.gamePath);
+            GameDataManager.sSaveDir = Path.Combine(this.gamePath, "save");
+            Input.Initialize(new TextInputConfigStreamer(), Path.Combine(this.gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION), Path.Combine(this.gamePath, PAD_CONFIG_NAME));
         }
 
         public static float getElapsedTime()

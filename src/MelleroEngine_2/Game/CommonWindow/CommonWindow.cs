@@ -140,6 +140,45 @@ namespace Mellero.Engine
             DrawCallback();
         }
 
+        // 一覧の選択: カーソルを動かし、決定で選択番号、キャンセルで -2、それ以外は -1 を返す
+        internal int UpdateListSelection(SingleColumnPageSelector selector)
+        {
+            int prevSelected = selector.Selected;
+            if (Input.KeyTest(Input.StateType.REPEAT, Input.KeyStates.UP, Input.GameState.MENU))
+                selector.MoveUp();
+            else if (Input.KeyTest(Input.StateType.REPEAT, Input.KeyStates.DOWN, Input.GameState.MENU))
+                selector.MoveDown();
+            else if (Input.KeyTest(Input.StateType.REPEAT, Input.KeyStates.LEFT, Input.GameState.MENU))
+                selector.MoveLeft();
+            else if (Input.KeyTest(Input.StateType.REPEAT, Input.KeyStates.RIGHT, Input.GameState.MENU))
+                selector.MoveRight();
+            if (prevSelected != selector.Selected)
+                Audio.PlaySound(p.owner.Parent.owner.se.select);
+
+            if (Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.DECIDE, Input.GameState.MENU) && selector.ItemAmount > 0)
+                return selector.Selected;
+            if (Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.CANCEL, Input.GameState.MENU))
+            {
+                Audio.PlaySound(p.owner.Parent.owner.se.cancel);
+                return -2;
+            }
+            return -1;
+        }
+
+        // 一覧の今のページの行を描く
+        internal void DrawListRows(SingleColumnPageSelector selector, System.Func<int, string> rowText)
+        {
+            var origin = windowPos - maxWindowSize / 2 + new Vector2(p.window.paddingLeft, p.window.paddingTop);
+            int rowHeight = innerHeight / System.Math.Max(1, selector.Row);
+            int first = selector.Selected / System.Math.Max(1, selector.Row) * selector.Row;
+            for (int i = first; i < System.Math.Min(first + selector.Row, selector.ItemAmount); i++)
+            {
+                var pos = origin + new Vector2(0, rowHeight * (i - first));
+                (i == selector.Selected ? p.selBox : p.unselBox).Draw(pos, new Vector2(innerWidth, rowHeight), color);
+                p.textDrawer.DrawStringSoloColor(rowText(i), pos, innerWidth, TextDrawer.HorizontalAlignment.Left, color);
+            }
+        }
+
         internal virtual void UpdateCallback()
         {
         }

@@ -4,7 +4,7 @@ using Mellero.Common;
 using Mellero.Common.GameData;
 using Mellero.Common.Rom;
 using Mellero.Common.Resource;
-using Mellero.Common.Rom.Map;
+using static Mellero.Common.Rom.Map;
 
 namespace Mellero.Engine
 {

@@ -1,0 +1,97 @@
+using System;
+using Microsoft.Xna.Framework;
+
+namespace Mellero.Engine
+{
+    // マップ画面のポーズメニューまわり
+    public partial class MapScene
+    {
+        const int TOAST_FRAMES = 90;
+
+        internal MenuControllerBase menuWindow;
+        bool controlLocked;
+        bool eventsExcluded;
+        string toastText;
+        int toastFrames;
+        Random random = new Random();
+
+        void InitializeMenu()
+        {
+            menuWindow = new ModernMenuController();
+            menuWindow.Parent = this;
+            menuWindow.Initialize();
+        }
+
+        // メニューが開いていれば true (マップは動かさない)
+        bool UpdateMenu()
+        {
+            if (toastFrames > 0)
+            {
+                toastFrames--;
+            }
+            if (menuWindow.isVisible())
+            {
+                menuWindow.Update();
+                return true;
+            }
+            if (!controlLocked && Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.MENU, Input.GameState.WALK))
+            {
+                menuWindow.Show();
+                return true;
+            }
+            return false;
+        }
+
+        void DrawMenu()
+        {
+            if (menuWindow.isVisible())
+            {
+                menuWindow.Draw();
+            }
+            if (toastFrames > 0)
+            {
+                textDrawer.DrawStringSoloColor(toastText, new Vector2(480, 32), 0, TextDrawer.HorizontalAlignment.Center, Color.White);
+            }
+        }
+
+        internal void LockControl()
+        {
+            controlLocked = true;
+        }
+
+        internal void UnlockControl()
+        {
+            controlLocked = false;
+        }
+
+        internal void ExclusionAllEvents(MapCharacter except = null, bool exclusion = true)
+        {
+            eventsExcluded = exclusion;
+        }
+
+        internal void ShowToast(string text)
+        {
+            toastText = text;
+            toastFrames = TOAST_FRAMES;
+        }
+
+        internal object ExecCommon(Guid commonEvent)
+        {
+            return null;
+        }
+
+        internal object GetScriptRunner(Guid commonEvent)
+        {
+            return null;
+        }
+
+        internal void RefreshHeroMapChr(bool changeGraphic)
+        {
+        }
+
+        internal float GetRandom(float a, float b)
+        {
+            return Math.Min(a, b) + (float)random.NextDouble() * Math.Abs(a - b);
+        }
+    }
+}

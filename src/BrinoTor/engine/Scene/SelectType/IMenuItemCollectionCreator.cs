@@ -1,0 +1,7 @@
+namespace Mellero.Engine
+{
+    public interface IMenuItemCollectionCreator
+    {
+        MenuItemCollectionReadResult Create();
+    }
+}
