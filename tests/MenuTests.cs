@@ -193,5 +193,59 @@ namespace Mellero.Tests
             Assert.Equal(7, game.data.system.variables.Single(v => v.guId == new Guid("00000000-0000-0000-0000-000000000701")).value);
             Assert.False(game.mapScene.menuWindow.isVisible());
         }
+
+        [Fact]
+        public void FormulasFollowOperatorPrecedenceFunctionsAndTheHeroesStats()
+        {
+            string output;
+            var game = PlayerStartTests.Play("Z\n", out output);
+            var menu = game.mapScene.menuWindow;
+            var aren = Party.Players[0];
+            var lisa = Party.Players[1];
+
+            Assert.Equal(14f, menu.EvalFormula("2 + 3 * 4", lisa, aren, Guid.Empty));
+            Assert.Equal(20f, menu.EvalFormula("(2 + 3) * 4", lisa, aren, Guid.Empty));
+            Assert.Equal(lisa.magic * 2 + aren.maxHitpoint - 1f, menu.EvalFormula("a.mgc * 2 + b.mhp - 1", lisa, aren, Guid.Empty));
+            Assert.Equal(5f, menu.EvalFormula("max(2, 5)", lisa, aren, Guid.Empty));
+            Assert.Equal(-3f, menu.EvalFormula("-3", lisa, aren, Guid.Empty));
+            for (int i = 0; i < 20; i++)
+            {
+                var r = menu.EvalFormula("rand(3, 6)", lisa, aren, Guid.Empty);
+                Assert.InRange(r, 3f, 6f);
+            }
+        }
+
+        [Fact]
+        public void TakingOffEquipmentIntoAFullInventoryIsRefused()
+        {
+            string output;
+            Action fill = () =>
+            {
+                Party.AddItem(new Guid("00000000-0000-0000-0000-000000000302"), -1);
+                while (Party.checkInventoryEmptyNum() > 0)
+                    Party.Items.Add(new Party.ItemStack(new NItem { guId = Guid.NewGuid(), name = "junk" }, 1));
+            };
+            // Aren の武器欄で「外す」を選ぶ
+            var game = Menu(fill, "Down Down Z Z Z Z", out output);
+
+            Assert.Equal("Bronze Sword", Party.Players[0].equipments[0].name);
+            Assert.Contains("The inventory is full.", output);
+        }
+
+        [Fact]
+        public void ListsPageWithLeftAndRight()
+        {
+            string output;
+            Action fill = () =>
+            {
+                for (int i = 0; i < 10; i++)
+                    Party.Items.Add(new Party.ItemStack(new NItem { guId = Guid.NewGuid(), name = "gem" + i }, 1));
+            };
+            var game = Menu(fill, "Z Right", out output);
+
+            var lastFrame = output.Substring(output.LastIndexOf("----", output.Length - 6));
+            Assert.Contains("gem5", lastFrame);
+            Assert.DoesNotContain("Potion x3", lastFrame);
+        }
     }
 }
