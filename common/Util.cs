@@ -12,6 +12,11 @@ namespace Mellero.Common
             return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
+        public static SharpKmyMath.Vector3 ToKmyVector(Microsoft.Xna.Framework.Vector3 v)
+        {
+            return new SharpKmyMath.Vector3(v.X, v.Y, v.Z);
+        }
+
         public static Stream getFileStream(string path)
         {
             return new FileStream(path, FileMode.Open, FileAccess.Read);

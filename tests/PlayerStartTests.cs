@@ -11,12 +11,13 @@ namespace Mellero.Tests
     public class PlayerStartTests
     {
         // 見本のゲームを一時フォルダに写し、標準入力の代わりに keys を与えて最後まで走らせる
-        internal static GameMain Play(string keys, out string output)
+        internal static GameMain Play(string keys, out string output, Action<string> prepare = null)
         {
             var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(gamePath);
             foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
                 File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
+            prepare?.Invoke(gamePath);
             var writer = new StringWriter();
             SharpKmy.Entry.setInput(new StringReader(keys));
             SharpKmy.Entry.setOutput(writer);

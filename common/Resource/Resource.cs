@@ -5,7 +5,7 @@ using Mellero.Common.Rom;
 
 namespace Mellero.Common.Resource
 {
-    public class GfxResourceBase : RomItem
+    public partial class GfxResourceBase : RomItem
     {
         public string path = "";
         public ResourceRef gfxResourceId = new ResourceRef();

@@ -21,7 +21,18 @@ namespace Mellero.Common.Rom
             public Guid subMenuWindow;
         }
 
+        public class ActionSettings
+        {
+            public class Player
+            {
+                public bool disableDive;
+            }
+
+            public Player player = new Player();
+        }
+
         public Meta meta = new Meta();
+        public ActionSettings actionSettings = new ActionSettings();
         public Guid startMap;
         public int startX;
         public int startZ;

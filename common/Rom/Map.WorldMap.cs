@@ -10,6 +10,7 @@ namespace Mellero.Common.Rom
         public enum AttribDir
         {
             TOP,
+            eAttribUp = TOP,
             NORTH,
             SOUTH,
             EAST,

@@ -6,7 +6,62 @@ namespace Mellero.Common.Rom
 {
     public partial class Map : RomItem
     {
+        public enum BgType
+        {
+            None,
+            Model,
+        }
+
+        public enum OutsideType
+        {
+            None,
+            Tile,
+            Extend,
+        }
+
+        // マップに置かれた部品 (高さはマス単位)
+        public class MapObjectRef
+        {
+            [XmlAttribute]
+            public Guid guId;
+            [XmlAttribute]
+            public int x;
+            [XmlAttribute]
+            public int z;
+            [XmlAttribute]
+            public int height = 1;
+            [XmlAttribute]
+            public float rotate;
+        }
+
         public int Width = 16;
         public int Height = 16;
+        public int maxHeight = 12;
+        public BgType bgType = BgType.None;
+        public Guid skyModel;
+        public Guid envEffectGuid;
+        public OutsideType outsideType = OutsideType.None;
+
+        [XmlArrayItem("object")]
+        public List<MapObjectRef> mapObjects = new List<MapObjectRef>();
+        [XmlArrayItem("event")]
+        public List<Event> events = new List<Event>();
+
+        public int getTerrainHeight(int x, int z, int outsideHeight)
+        {
+            if (x < 0 || z < 0 || x >= Width || z >= Height)
+                return outsideHeight;
+            return getTerrainHeight(x, z);
+        }
+
+        public bool InnerOfData(float x, float z)
+        {
+            return x >= 0 && z >= 0 && x < Width && z < Height;
+        }
+
+        public List<Event> getEvents()
+        {
+            return events;
+        }
     }
 }

@@ -12,6 +12,7 @@ namespace Mellero.Engine
         {
             map = owner.catalog.getItemFromGuid<Map>(owner.data.currentMap);
             textDrawer = new TextDrawer(0);
+            initializeMap();
         }
 
         public override void finalize()
@@ -20,11 +21,12 @@ namespace Mellero.Engine
 
         public override void Update()
         {
+            UpdateMap();
         }
 
         public override void Draw()
         {
-            textDrawer.DrawStringSoloColor(map.name, new Vector2(16, 16), 0, TextDrawer.HorizontalAlignment.Left, Color.White);
+            DrawMap();
         }
 
         internal void ReservationChangeScene(GameMain.Scenes scene)

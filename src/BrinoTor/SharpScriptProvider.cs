@@ -58,7 +58,7 @@ namespace Mellero.Engine
                 cp.GenerateInMemory = true;
 
                 //コンパイルするアセンブリ中の ソース で System空間の名前 等を 使用 出来るように
-                cp.ReferencedAssemblies.Add(Assembly.GetEntryAssembly().Location);
+                cp.ReferencedAssemblies.Add(Assembly.GetEntryAssembly()?.Location);
                 cp.ReferencedAssemblies.Add(BinaryReaderWrapper.getExecDir(true) + "common.dll");
                 cp.ReferencedAssemblies.Add(BinaryReaderWrapper.getExecDir(true) + "brinotor.dll");
                 cp.ReferencedAssemblies.Add(BinaryReaderWrapper.getExecDir(true) + "SharpKmyCore.dll");

@@ -30,6 +30,11 @@ namespace Mellero.Engine
             ViewportHeight = height;
         }
 
+        public static SharpKmyGfx.ParticleInstance LoadParticle(string path, uint maxCount)
+        {
+            return new SharpKmyGfx.ParticleInstance(path, (int)maxCount);
+        }
+
         public static void LoadImage(Texture texture)
         {
         }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Mellero.Common.Rom.Script.Command;
+using static Mellero.Common.Rom.Script.Command;
 
 #pragma warning disable CS1591
 

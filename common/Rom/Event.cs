@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Mellero.Common.Rom
+{
+    // マップ上のイベント: 話しかけるか踏むと commands を順に実行する
+    public class Event
+    {
+        public enum TriggerType
+        {
+            Talk,
+            Touch,
+        }
+
+        public class Command
+        {
+            public enum CommandType
+            {
+                Message,
+                Move,
+                Jump,
+                Variable,
+            }
+
+            [XmlAttribute]
+            public CommandType type;
+            [XmlAttribute]
+            public string text = "";
+            [XmlAttribute]
+            public int dir;
+            [XmlAttribute]
+            public int count = 1;
+            [XmlAttribute]
+            public float height;
+            [XmlAttribute]
+            public float time = 0.5f;
+            [XmlAttribute]
+            public Guid guId;
+            [XmlAttribute]
+            public int value;
+        }
+
+        public string name = "";
+        public int x;
+        public int z;
+        public TriggerType trigger = TriggerType.Talk;
+        public string script = "";
+        [XmlArrayItem("cmd")]
+        public List<Command> commands = new List<Command>();
+    }
+}
