@@ -24,7 +24,7 @@ namespace Mellero.Common
         [XmlArrayItem(typeof(GameSettings)), XmlArrayItem(typeof(Map)), XmlArrayItem(typeof(Cast))]
         [XmlArrayItem(typeof(NItem)), XmlArrayItem(typeof(NSkill)), XmlArrayItem(typeof(Condition))]
         [XmlArrayItem(typeof(Texture)), XmlArrayItem(typeof(Icon)), XmlArrayItem(typeof(SliceAnimationSet)), XmlArrayItem(typeof(NSprite)), XmlArrayItem(typeof(NSpriteSet))]
-        [XmlArrayItem(typeof(MapChip)), XmlArrayItem(typeof(Model)), XmlArrayItem(typeof(Particle)), XmlArrayItem(typeof(PhysicsSetup))]
+        [XmlArrayItem(typeof(MapChip)), XmlArrayItem(typeof(Model)), XmlArrayItem(typeof(Particle)), XmlArrayItem(typeof(PhysicsSetup)), XmlArrayItem(typeof(Camera))]
         public List<RomItem> items = new List<RomItem>();
 
         public static Catalog load(string gameDir)

@@ -68,6 +68,56 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void TheGuidePlaysTheKeyFrameCameraBeforeHisLastMessage()
+        {
+            string output;
+            var game = PlayerStartTests.Play("Z\nLeft\nUp\nZ\nZ\nwait 100\n", out output);
+
+            var frames = Frames(output);
+            int before = Array.FindIndex(frames, f => f.Contains("Let me show you the village."));
+            int after = Array.FindIndex(frames, f => f.Contains("That is Mellero."));
+            Assert.True(before > 0 && after > before);
+            Assert.False(game.mapScene.cameraManager.isPlayAnim);
+            // 最後のキー: ヒーロー (3.5, 1, 4.5) から (0, 4, -8) 離れて、ヒーローを見る
+            var p = SharpKmyMath.Matrix4.identity();
+            var v = SharpKmyMath.Matrix4.identity();
+            SharpKmyGfx.Render.getRenderL().getViewMatrix(ref p, ref v);
+            var eye = SharpKmyMath.Matrix4.inverse(v).translation();
+            Assert.Equal(3.5f, eye.x, 3);
+            Assert.Equal(5f, eye.y, 3);
+            Assert.Equal(-3.5f, eye.z, 3);
+        }
+
+        [Theory]
+        [InlineData(false, 4f, 7f, 4f)]
+        [InlineData(true, 4.75f, 7.5625f, 4.25f)]
+        public void TheCameraMovesLinearlyOrAlongACatmullRomSplineBetweenKeyFrames(bool interpolate, float x, float y, float z)
+        {
+            var catalog = new Mellero.Common.Catalog();
+            catalog.items.Add(new Mellero.Common.Rom.GameSettings());
+            var camera = new Mellero.Common.Rom.Camera { guId = Guid.NewGuid() };
+            foreach (var k in new[] { new[] { 0f, 0, 4, 8 }, new[] { 45f, 8, 10, 0 }, new[] { 90f, 0, 4, -8 } })
+                camera.keyFrameList.Add(new Mellero.Common.Rom.Camera.KeyFrame { frame = k[0], position = new Microsoft.Xna.Framework.Vector3(k[1], k[2], k[3]), Interpolate = interpolate });
+            catalog.items.Add(camera);
+
+            var cm = new CameraManager(null);
+            cm.setCameraFromGuid(catalog, camera.guId);
+            cm.playAnimation();
+            GameMain.setElapsedTime(22.5f / 60);
+            SharpKmyMath.Matrix4 p, v;
+            SharpKmyMath.Vector3 lookat;
+            var hero = new SharpKmyMath.Vector3(1, 2, 3);
+            cm.animationCameraMatrix(catalog, null, hero, new SharpKmyMath.Vector2(), 16f / 9, 1000, out p, out v, out lookat);
+
+            var eye = SharpKmyMath.Matrix4.inverse(v).translation();
+            Assert.Equal(1 + x, eye.x, 2);
+            Assert.Equal(2 + y, eye.y, 2);
+            Assert.Equal(3 + z, eye.z, 2);
+            Assert.Equal(2f, lookat.y, 3);
+            Assert.True(cm.isPlayAnim);
+        }
+
+        [Fact]
         public void CollisionBitsBlockTheLevelsUnderTheTerrainAndUnderAMapObjectAcrossTheIntBoundary()
         {
             var map = new Mellero.Common.Rom.Map { Width = 3, Height = 1, maxHeight = 12 };

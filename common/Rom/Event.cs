@@ -20,6 +20,7 @@ namespace Mellero.Common.Rom
                 Message,
                 Move,
                 Jump,
+                Camera,
                 Variable,
             }
 
@@ -41,11 +42,18 @@ namespace Mellero.Common.Rom
             public int value;
         }
 
+        public Guid guId;
         public string name = "";
+        public bool use = true;
         public int x;
         public int z;
         public TriggerType trigger = TriggerType.Talk;
         public string script = "";
+        [XmlIgnore]
+        public Microsoft.Xna.Framework.Vector3 pos
+        {
+            get { return new Microsoft.Xna.Framework.Vector3(x + 0.5f, 0, z + 0.5f); }
+        }
         [XmlArrayItem("cmd")]
         public List<Command> commands = new List<Command>();
     }

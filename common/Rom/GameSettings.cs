@@ -33,6 +33,7 @@ namespace Mellero.Common.Rom
 
         public Meta meta = new Meta();
         public ActionSettings actionSettings = new ActionSettings();
+        public bool isTpsMode;
         public Guid startMap;
         public int startX;
         public int startZ;

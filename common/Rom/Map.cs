@@ -34,6 +34,14 @@ namespace Mellero.Common.Rom
             public float rotate;
         }
 
+        // カメラの注視先などに使う名前付きの場所
+        public class Place
+        {
+            public Guid guId;
+            public string name = "";
+            public Microsoft.Xna.Framework.Vector3 pos;
+        }
+
         public int Width = 16;
         public int Height = 16;
         public int maxHeight = 12;
@@ -44,6 +52,8 @@ namespace Mellero.Common.Rom
 
         [XmlArrayItem("object")]
         public List<MapObjectRef> mapObjects = new List<MapObjectRef>();
+        [XmlArrayItem("place")]
+        public List<Place> places = new List<Place>();
         [XmlArrayItem("event")]
         public List<Event> events = new List<Event>();
 

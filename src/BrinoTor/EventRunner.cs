@@ -58,7 +58,7 @@ namespace Mellero.Engine
         {
             while (current != null)
             {
-                if (owner.messageWindow.isVisible() || (waitingMacro != null && !waitingMacro.isCompleted))
+                if (owner.messageWindow.isVisible() || (waitingMacro != null && !waitingMacro.isCompleted) || owner.isCameraPlaying())
                     return;
                 waitingMacro = null;
                 if (landing != null)
@@ -105,6 +105,9 @@ namespace Mellero.Engine
                 case Event.Command.CommandType.Jump:
                     waitingMacro = MapCharacterMoveMacro.addYTweener(current, cmd.time / 2, current.pos.Y, current.pos.Y + cmd.height, MapCharacterMoveMacro.UsingEasingFunction.EaseOut, false);
                     landing = cmd;
+                    break;
+                case Event.Command.CommandType.Camera:
+                    owner.PlayCamera(cmd.guId);
                     break;
                 case Event.Command.CommandType.Variable:
                     owner.owner.data.system.SetVariable(cmd.guId, cmd.value);

@@ -24,6 +24,7 @@ namespace Mellero.Engine
             mapDrawer = new MapData(map);
             mapEngine = new MapEngine(this, mapDrawer);
             eventRunner = new EventRunner(this);
+            cameraManager = new CameraManager(this);
 
             hero = new MapCharacter(this, true);
             hero.name = owner.data.party.Players.Count > 0 ? owner.data.party.Players[0].rom.name : "";
@@ -86,6 +87,7 @@ namespace Mellero.Engine
             foreach (var chr in getCharacters())
                 chr.Update();
             eventRunner.Update();
+            UpdateCamera();
 
             // 立っている場所はいつでもセーブできるようにゲームデータへ写す
             owner.data.currentMap = map.guId;
