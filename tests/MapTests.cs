@@ -29,6 +29,9 @@ namespace Mellero.Tests
             Assert.DoesNotContain("Aren 8,5", output);
             Assert.Contains("Aren 7,5", Frames(output).Last());
             Assert.Equal(3, game.mapScene.mapEngine.getStandHeight(8, 5));
+            // 地形の頂点と井戸の当たり
+            Assert.All(game.mapScene.mapDrawer.terrain.getClusterBuilder(0, 0).op_vlist[8, 5], vtx => Assert.Equal(3f, vtx.pos.y));
+            Assert.Single(game.mapScene.mapDrawer.mapObjectPhysics.colliders);
 
             game.DoSave(0);
             var loaded = GameDataManager.Load(game.catalog, 0);

@@ -45,6 +45,11 @@ namespace Mellero.Common.Rom
         public int Width = 16;
         public int Height = 16;
         public int maxHeight = 12;
+        public uint clusterSize = 16;
+        public int textureResolution = 64;
+        public float patternAnimInterval = 0.5f;
+        [XmlArrayItem("stair")]
+        public List<ChipEntry> stairs = new List<ChipEntry>();
         public BgType bgType = BgType.None;
         public Guid skyModel;
         public Guid envEffectGuid;
@@ -62,6 +67,36 @@ namespace Mellero.Common.Rom
             if (x < 0 || z < 0 || x >= Width || z >= Height)
                 return outsideHeight;
             return getTerrainHeight(x, z);
+        }
+
+        public Dictionary<int, Guid> getStairList()
+        {
+            var list = new Dictionary<int, Guid>();
+            foreach (var stair in stairs)
+            {
+                list[stair.index] = stair.chip;
+            }
+            return list;
+        }
+
+        public Dictionary<Guid, int> getChipListRev()
+        {
+            var list = new Dictionary<Guid, int>();
+            foreach (var chip in getChipList())
+            {
+                list[chip.Value] = chip.Key;
+            }
+            return list;
+        }
+
+        public Dictionary<Guid, int> getStairListRev()
+        {
+            var list = new Dictionary<Guid, int>();
+            foreach (var stair in getStairList())
+            {
+                list[stair.Value] = stair.Key;
+            }
+            return list;
         }
 
         public bool InnerOfData(float x, float z)

@@ -17,6 +17,7 @@ namespace Mellero.Engine
         internal SharpKmyPhysics.PhysicsObject mapObjectPhysics = new SharpKmyPhysics.PhysicsObject();
         internal SkyDrawer skyDrawer;
         internal EnvironmentEffect envEffect;
+        internal Terrain terrain;
 
         internal MapData(Map rom)
         {
@@ -26,6 +27,11 @@ namespace Mellero.Engine
             {
                 addMapObject(mor);
             }
+            terrain = new Terrain(this);
+            terrain.setRom(rom, displayID, false);
+            terrain.setPhysics(physics);
+            terrain.init();
+            terrain.update();
             skyDrawer = new SkyDrawer(this);
             envEffect = new EnvironmentEffect(this);
         }
@@ -74,6 +80,12 @@ namespace Mellero.Engine
             mapObjects.Add(inst);
         }
 
+        internal void callUpdateGeometry(MapClusterBuilder cluster)
+        {
+            cluster.geomInvalidate();
+            cluster.updateGeometry();
+        }
+
         internal void reportMaxProgress(int max)
         {
         }
@@ -84,6 +96,7 @@ namespace Mellero.Engine
 
         internal void Draw(SharpKmyGfx.Render scn, SharpKmyMath.Vector3 heroPos)
         {
+            terrain.update(GameMain.getElapsedTime());
             skyDrawer.setPlayerOffset(heroPos);
             skyDrawer.Draw(scn);
             envEffect.Draw(scn, heroPos);
