@@ -94,9 +94,13 @@ namespace Mellero.Engine
         {
         }
 
-        internal void Draw(SharpKmyGfx.Render scn, SharpKmyMath.Vector3 heroPos)
+        internal void Update()
         {
             terrain.update(GameMain.getElapsedTime());
+        }
+
+        internal void Draw(SharpKmyGfx.Render scn, SharpKmyMath.Vector3 heroPos)
+        {
             skyDrawer.setPlayerOffset(heroPos);
             skyDrawer.Draw(scn);
             envEffect.Draw(scn, heroPos);

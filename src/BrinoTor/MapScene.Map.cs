@@ -84,6 +84,7 @@ namespace Mellero.Engine
             if (!messageShown && !eventRunner.isRunning() && !hero.isMoving())
                 UpdateHeroInput();
 
+            mapDrawer.Update();
             foreach (var chr in getCharacters())
                 chr.Update();
             eventRunner.Update();
