@@ -32,6 +32,8 @@ namespace Mellero.Tests
             // 地形の頂点と井戸の当たり
             Assert.All(game.mapScene.mapDrawer.terrain.getClusterBuilder(0, 0).op_vlist[8, 5], vtx => Assert.Equal(3f, vtx.pos.y));
             Assert.Single(game.mapScene.mapDrawer.mapObjectPhysics.colliders);
+            Assert.Single(game.mapScene.mapDrawer.skyDrawer.skyModelList);
+            Assert.True(game.mapScene.mapDrawer.envEffect.inited);
 
             game.DoSave(0);
             var loaded = GameDataManager.Load(game.catalog, 0);
