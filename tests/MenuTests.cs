@@ -181,7 +181,7 @@ namespace Mellero.Tests
             var states = (MenuControllerState[])typeof(ModernMenuController).GetField("states", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.mapScene.menuWindow);
             var mapWindow = (MapWindow)typeof(StateMap).GetField("mapWindow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(states[(int)MenuControllerBase.State.MAP]);
             Assert.Equal(CommonWindow.WindowState.SHOW_WINDOW, mapWindow.windowState);
-            Assert.Equal(game.catalog.getGameSettings().startX, (float)typeof(MapWindow).GetField("playerPositionX", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mapWindow));
+            Assert.Equal(game.catalog.getGameSettings().startX + 0.5f, (float)typeof(MapWindow).GetField("playerPositionX", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mapWindow));
         }
 
         [Fact]

@@ -13,7 +13,6 @@ namespace Mellero.Engine
         bool eventsExcluded;
         string toastText;
         int toastFrames;
-        Random random = new Random();
 
         void InitializeMenu()
         {
@@ -34,7 +33,7 @@ namespace Mellero.Engine
                 menuWindow.Update();
                 return true;
             }
-            if (!controlLocked && Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.MENU, Input.GameState.WALK))
+            if (!controlLocked && !eventRunner.isRunning() && !messageWindow.isVisible() && Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.MENU, Input.GameState.WALK))
             {
                 menuWindow.Show();
                 return true;
@@ -87,11 +86,6 @@ namespace Mellero.Engine
 
         internal void RefreshHeroMapChr(bool changeGraphic)
         {
-        }
-
-        internal float GetRandom(float a, float b)
-        {
-            return Math.Min(a, b) + (float)random.NextDouble() * Math.Abs(a - b);
         }
     }
 }

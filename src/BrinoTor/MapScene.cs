@@ -6,15 +6,13 @@ namespace Mellero.Engine
     public partial class MapScene : SceneBase
     {
         internal Map map;
-        internal MapCharacter hero;
         TextDrawer textDrawer;
 
         public override void initialize()
         {
             map = owner.catalog.getItemFromGuid<Map>(owner.data.currentMap);
             textDrawer = new TextDrawer(0);
-            hero = new MapCharacter(this, true);
-            hero.pos = new Vector3(owner.data.x, 0, owner.data.z);
+            initializeMap();
             InitializeMenu();
         }
 
@@ -24,12 +22,15 @@ namespace Mellero.Engine
 
         public override void Update()
         {
-            UpdateMenu();
+            if (!UpdateMenu())
+            {
+                UpdateMap();
+            }
         }
 
         public override void Draw()
         {
-            textDrawer.DrawStringSoloColor(map.name, new Vector2(16, 16), 0, TextDrawer.HorizontalAlignment.Left, Color.White);
+            DrawMap();
             DrawMenu();
         }
 
