@@ -132,6 +132,16 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void TheCursorSkipsSaveWhenSavingIsNotAvailable()
+        {
+            string output;
+            var game = Menu(() => GameMain.instance.data.system.saveAvailable = false, Down(6) + " Z", out output);
+
+            Assert.False(File.Exists(GameDataManager.GetSavePath(0)));
+            Assert.Contains("Message speed", output);
+        }
+
+        [Fact]
         public void SettingsLandInTheSystemData()
         {
             string output;

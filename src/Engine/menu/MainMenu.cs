@@ -49,13 +49,23 @@ namespace Mellero.Engine
             }
 
             int prevSelected = selected;
+            int step = 0;
             if (Input.KeyTest(Input.StateType.REPEAT, Input.KeyStates.UP, Input.GameState.MENU))
             {
-                selected = (selected + menuItems.Count - 1) % menuItems.Count;
+                step = menuItems.Count - 1;
             }
             else if (Input.KeyTest(Input.StateType.REPEAT, Input.KeyStates.DOWN, Input.GameState.MENU))
             {
-                selected = (selected + 1) % menuItems.Count;
+                step = 1;
+            }
+            // 無効な項目は飛ばす
+            for (int i = 0; step != 0 && i < menuItems.Count; i++)
+            {
+                selected = (selected + step) % menuItems.Count;
+                if (menuItems[selected].Enabled)
+                {
+                    break;
+                }
             }
             if (prevSelected != selected)
             {
