@@ -25,6 +25,8 @@ namespace Mellero.Common
         [XmlArrayItem(typeof(NItem)), XmlArrayItem(typeof(NSkill)), XmlArrayItem(typeof(Condition))]
         [XmlArrayItem(typeof(Texture)), XmlArrayItem(typeof(Icon)), XmlArrayItem(typeof(SliceAnimationSet)), XmlArrayItem(typeof(NSprite)), XmlArrayItem(typeof(NSpriteSet))]
         [XmlArrayItem(typeof(MapChip)), XmlArrayItem(typeof(Model)), XmlArrayItem(typeof(Particle)), XmlArrayItem(typeof(PhysicsSetup)), XmlArrayItem(typeof(Camera))]
+        [XmlArrayItem(typeof(Hero)), XmlArrayItem(typeof(Monster)), XmlArrayItem("Item", typeof(Item)), XmlArrayItem(typeof(Skill)), XmlArrayItem(typeof(Rom.Attribute)), XmlArrayItem(typeof(Effect)), XmlArrayItem(typeof(Face))]
+        [XmlArrayItem(typeof(Event)), XmlArrayItem(typeof(Script)), XmlArrayItem(typeof(RenderSettings)), XmlArrayItem(typeof(Character))]
         public List<RomItem> items = new List<RomItem>();
 
         public static Catalog load(string gameDir)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml.Serialization;
 using Mellero.Common.GameData;
 using Mellero.Common.Rom;
+using Hero = Mellero.Common.GameData.Hero;
 
 namespace Mellero.Common
 {

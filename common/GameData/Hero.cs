@@ -167,7 +167,7 @@ namespace Mellero.Common.GameData
             return conditionInfoDic.Keys.Any(x =>
             {
                 var c = catalog.getItemFromGuid<Condition>(x);
-                return c != null && c.deadCondition;
+                return c != null && c.deadCondition != 0;
             });
         }
 
@@ -183,7 +183,7 @@ namespace Mellero.Common.GameData
                 foreach (var key in conditionInfoDic.Keys.ToList())
                 {
                     var c = catalog == null ? null : catalog.getItemFromGuid<Condition>(key);
-                    if (c != null && c.deadCondition)
+                    if (c != null && c.deadCondition != 0)
                     {
                         conditionInfoDic.Remove(key);
                     }

@@ -28,6 +28,7 @@ namespace Mellero.Common.Resource
 
     public class Particle : GfxResourceBase
     {
+        public bool useEnvEffect;
     }
 
     public class PhysicsSetup : GfxResourceBase

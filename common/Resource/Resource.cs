@@ -5,13 +5,13 @@ using Mellero.Common.Rom;
 
 namespace Mellero.Common.Resource
 {
-    public partial class GfxResourceBase : RomItem
+    public partial class GfxResourceBase : ResourceItem
     {
         public string path = "";
         public ResourceRef gfxResourceId = new ResourceRef();
     }
 
-    public class ResourceRef
+    public partial class ResourceRef
     {
         public Guid guId;
 
@@ -48,7 +48,7 @@ namespace Mellero.Common.Resource
         }
     }
 
-    public class Texture : GfxResourceBase
+    public partial class Texture : GfxResourceBase
     {
         public enum CommonTexture
         {
@@ -60,6 +60,16 @@ namespace Mellero.Common.Resource
             WINDOW,
             SELECTED_BOX,
             UNSELECTED_BOX,
+            MessageWindow, MenuWindow, SubMenuWindow, InformationPanel, ChoiceWindow, SelectableFrame, SelectedFrame,
+            BattleMessage, BattleSkillItemList, BattleCommand2D, BattleCommand3D, BattleStatus3D, EscapeSprite, ReturnSprite,
+            NewSprite, LevelUpSprite, DamageNumberSprite2, ResultCharSprite, MenuCusorSprite, BattleMessageSprite, BattleResult,
+            BattleStatusBG, BattleStatusBGEffect, EquipIconsSprite, ExpBar, ExpBarMax, ExpPanel, GameSprite,
+            InputCancelSprite, InputDeleteSprite, InputEndSprite, InputType0Sprite, InputType1Sprite, InputType2Sprite, InputType3Sprite,
+            LvPanel, MenuCloseSprite, MenuPageLeftSprite, MenuPageRightSprite, PageIconsSprite, ShopLeftRightSprite, SkillPanel,
+            StatusBar, StatusBarPanel, TitleCursorSprite, VRCtrlPartsBSprite, VRCtrlPartsSprite,
+            VrpadASprite, VrpadBSprite, VrpadBackSprite, VrpadDownSprite, VrpadHomeSprite, VrpadLButtonSprite, VrpadLStickBaseSprite,
+            VrpadLStickSprite, VrpadLTSprite, VrpadLThumbSprite, VrpadLeftSprite, VrpadRButtonSprite, VrpadRStickBaseSprite,
+            VrpadRStickSprite, VrpadRTSprite, VrpadRThumbSprite, VrpadRightSprite, VrpadStartSprite, VrpadUpSprite, VrpadXSprite, VrpadYSprite,
         }
 
         public enum Slice
@@ -76,6 +86,8 @@ namespace Mellero.Common.Resource
         {
             Rect,
             Circle,
+            Cube,
+            Lut,
         }
 
         public Slice slice = Slice.NONE;
@@ -126,7 +138,7 @@ namespace Mellero.Common.Resource
         }
     }
 
-    public class Icon : GfxResourceBase
+    public partial class Icon : GfxResourceBase
     {
         public class Ref
         {
@@ -147,11 +159,11 @@ namespace Mellero.Common.Resource
         }
     }
 
-    public class Character : GfxResourceBase
+    public class Character : Character2DAnimSet
     {
     }
 
-    public class SliceAnimationSet : GfxResourceBase
+    public partial class SliceAnimationSet : GfxResourceBase
     {
         public class Item
         {
@@ -162,7 +174,7 @@ namespace Mellero.Common.Resource
         public List<Item> items = new List<Item>();
     }
 
-    public class NSprite : GfxResourceBase
+    public partial class NSprite : GfxResourceBase
     {
         public class PosDef
         {
@@ -186,7 +198,7 @@ namespace Mellero.Common.Resource
         public List<NodeDef> nodes = new List<NodeDef>();
     }
 
-    public class NSpriteSet : GfxResourceBase
+    public partial class NSpriteSet : GfxResourceBase
     {
         public class Motion
         {

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework;
 namespace Mellero.Common.Rom
 {
     // キーフレームで動くカメラ: 各キーは注視点 (target) からの位置、オフセット、画角 (others.X) と近クリップ (others.Y)
-    public class Camera : RomItem
+    public partial class Camera : RomItem
     {
         public const string NAME_BATTLE_WAIT = "BattleWait";
 
@@ -26,6 +26,8 @@ namespace Mellero.Common.Rom
             Character,
             Place,
             Location_Attack,
+            None,
+            Object,
         }
 
         public class KeyFrame

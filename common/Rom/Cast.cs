@@ -5,7 +5,7 @@ using Mellero.Common.Resource;
 
 namespace Mellero.Common.Rom
 {
-    public class Cast : RomItem
+    public partial class Cast : RomItem
     {
         public const int EQUIP_SLOTS = 6;
 

@@ -40,6 +40,8 @@ namespace Mellero.Common.Rom
         ALL = All,
         ArenaAll = All,
         ArenaRandomAll,
+        Random,
+        Enemy,
     }
 
     public class SkillInfo

@@ -5,8 +5,17 @@ using System.Xml.Serialization;
 namespace Mellero.Common.Rom
 {
     // マップ上のイベント: 話しかけるか踏むと commands を順に実行する
-    public class Event
+    public class Event : RomItem
     {
+        // 旧形式: 条件ごとのシート (見た目・向き・スクリプト)
+        public class Sheet
+        {
+            public string name = "";
+            public Guid graphic;
+            public int direction;
+            public Guid script;
+        }
+
         public enum TriggerType
         {
             Talk,
@@ -42,8 +51,6 @@ namespace Mellero.Common.Rom
             public int value;
         }
 
-        public Guid guId;
-        public string name = "";
         public bool use = true;
         public int x;
         public int z;
@@ -56,5 +63,8 @@ namespace Mellero.Common.Rom
         }
         [XmlArrayItem("cmd")]
         public List<Command> commands = new List<Command>();
+        [XmlArrayItem("sheet")]
+        public List<Sheet> sheetList = new List<Sheet>();
+        public string templateInfo = "";
     }
 }

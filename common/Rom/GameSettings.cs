@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 namespace Mellero.Common.Rom
 {
-    public class GameSettings : RomItem
+    public partial class GameSettings : RomItem
     {
         public class Meta
         {
@@ -78,7 +78,7 @@ namespace Mellero.Common.Rom
         public MenuSettings titleSettings = new MenuSettings();
         public MenuSettings newControlMenuSettiings = new MenuSettings();
 
-        public class Glossary
+        public partial class Glossary
         {
             public string newGame = "New Game";
             public string item = "Items";

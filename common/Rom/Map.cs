@@ -35,7 +35,7 @@ namespace Mellero.Common.Rom
         }
 
         // カメラの注視先などに使う名前付きの場所
-        public class Place
+        public partial class Place
         {
             public Guid guId;
             public string name = "";

@@ -228,6 +228,9 @@ namespace Mellero.Common.Rom
             {
                 return textColor;
             }
+
+            // 旧データの変換で、プリセットより古いレイアウトを見分ける
+            public int version;
         }
 
         public Guid guid;
@@ -235,5 +238,29 @@ namespace Mellero.Common.Rom
 
         [XmlArrayItem("item")]
         public List<MenuItem> items = new List<MenuItem>();
+
+        public enum PresetLayoutType
+        {
+            MenuWindow, LoadingScreen, MapDiscriptionWindow, GameoverScreen, GamestartMenu, GameclearScreen,
+            MessageWindow, OpeningDemo, EndingDemo, StaffRoll, VirtualController, ChoicesWindow, ShopWindow,
+            Battle2D, Battle3D, MapWindow, MemberWindow, DictionaryWindow, ScoreBoard, TitleSplash, TitleWindow,
+        }
+
+        public MenuSettings()
+        {
+        }
+
+        public MenuSettings(PresetLayoutType type)
+        {
+            items.Add(MenuSettingsPreset.Create(type));
+        }
+
+        public void SetMapNameWidth(int width)
+        {
+            foreach (var item in items)
+            {
+                item.size.X = width;
+            }
+        }
     }
 }

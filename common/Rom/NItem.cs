@@ -6,7 +6,7 @@ using Mellero.Common.Resource;
 
 namespace Mellero.Common.Rom
 {
-    public class NItem : RomItem
+    public partial class NItem : RomItem
     {
         public enum ItemKind
         {

@@ -5,7 +5,7 @@ using Mellero.Common.Resource;
 
 namespace Mellero.Common.Rom
 {
-    public class NSkill : RomItem
+    public partial class NSkill : RomItem
     {
         public class Option
         {

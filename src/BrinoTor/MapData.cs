@@ -22,6 +22,9 @@ namespace Mellero.Engine
         internal MapData(Map rom)
         {
             mapRom = rom;
+            // null のときは setRomWithoutGraphics で地形だけ持つ (DataConverter の高さ調べ)
+            if (rom == null)
+                return;
             collisionMap = buildCollisionMap(rom, Catalog.sInstance);
             foreach (var mor in rom.mapObjects)
             {
@@ -92,6 +95,24 @@ namespace Mellero.Engine
 
         internal void reportProgress(string what)
         {
+        }
+
+        internal void setRomWithoutGraphics(Map rom)
+        {
+            mapRom = rom;
+            collisionMap = buildCollisionMap(rom, Catalog.sInstance);
+        }
+
+        // そのマスに立ったときの足元の高さ
+        internal float getAdjustedHeight(int x, int z)
+        {
+            return mapRom == null ? 0 : mapRom.getTerrainHeight(x, z);
+        }
+
+        internal void Destroy()
+        {
+            mapObjects.Clear();
+            collisionMap = null;
         }
 
         internal void Update()

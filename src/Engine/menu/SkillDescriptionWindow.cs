@@ -1,5 +1,5 @@
 using System;
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using Mellero.Common.Rom;
 using Microsoft.Xna.Framework;
 

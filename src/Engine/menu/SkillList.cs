@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using Mellero.Common.Resource;
 using Mellero.Common.Rom;
 

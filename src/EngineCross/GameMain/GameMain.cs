@@ -46,6 +46,9 @@ namespace Mellero.Engine
             // windowParameters.xml や res/ などフォルダなしで書かれたファイルはゲームのフォルダのもの
             Directory.SetCurrentDirectory(this.gamePath);
             catalog = Catalog.load(this.gamePath);
+            // 古いバージョンで作られたゲームは、始める前に今の形へ変換する
+            if (Catalog.sLoadRomVersion < Catalog.ROM_VERSION)
+                DataConverter.doConvert(catalog);
             GameDataManager.sSaveDir = Path.Combine(this.gamePath, "save");
             Input.Initialize(new TextInputConfigStreamer(), Path.Combine(this.gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION), Path.Combine(this.gamePath, PAD_CONFIG_NAME));
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Mellero.Common;
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using static Mellero.Common.GameData.Party;
 using Mellero.Common.Rom;
 using System.Text.RegularExpressions;

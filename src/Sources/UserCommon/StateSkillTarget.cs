@@ -1,4 +1,4 @@
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using Mellero.Common.Rom;
 
 namespace Mellero.Engine

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Mellero.Common;
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using Mellero.Common.Resource;
 using Mellero.Common.Rom;
 using Mellero.Engine;

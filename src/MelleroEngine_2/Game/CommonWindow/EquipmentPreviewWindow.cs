@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Mellero.Common;
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using Mellero.Common.Rom;
 using Mellero.Common.Resource;
 

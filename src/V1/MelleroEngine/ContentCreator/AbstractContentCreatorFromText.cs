@@ -1,5 +1,5 @@
 using Mellero.Common;
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using Mellero.Common.Resource;
 using Mellero.Common.Rom;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mellero.Common;
-using Mellero.Common.GameData;
+using Mellero.Common.GameData; using Hero = Mellero.Common.GameData.Hero;
 using Mellero.Common.Rom;
 using Mellero.Common.Resource;
 using static Mellero.Common.Rom.Map;
