@@ -252,7 +252,7 @@ namespace Mellero.Common.Rom
 
         public MenuSettings(PresetLayoutType type)
         {
-            items.Add(MenuSettingsPreset.Create(type));
+            items.AddRange(MenuSettingsPreset.Create(type));
         }
 
         public void SetMapNameWidth(int width)

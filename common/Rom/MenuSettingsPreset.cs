@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using static Mellero.Common.Rom.MenuSettings;
 
@@ -6,11 +7,33 @@ namespace Mellero.Common.Rom
     // レイアウトのプリセット: 旧データのレイアウトはこれに置き換わる
     internal static class MenuSettingsPreset
     {
-        internal static MenuItem Create(PresetLayoutType type)
+        internal static List<MenuItem> Create(PresetLayoutType type)
+        {
+            switch (type)
+            {
+                case PresetLayoutType.MapWindow:
+                    return new List<MenuItem> { createWindow("map", 480, 270, 600, 400) };
+                case PresetLayoutType.MemberWindow:
+                    return new List<MenuItem> { createWindow("party", 300, 270, 360, 420), createWindow("reserve", 680, 270, 360, 420) };
+                case PresetLayoutType.DictionaryWindow:
+                    return new List<MenuItem> { createWindow("list", 300, 270, 360, 420), createWindow("description", 680, 270, 360, 420) };
+            }
+            return new List<MenuItem> { createRoot(type) };
+        }
+
+        private static MenuItem createWindow(string name, int x, int y, int width, int height)
+        {
+            var item = new MenuItem();
+            item.name = name;
+            item.pos = new Vector2(x, y);
+            item.size = new Vector2(width, height);
+            return item;
+        }
+
+        private static MenuItem createRoot(PresetLayoutType type)
         {
             var root = new MenuItem();
             root.name = type.ToString();
-            root.itemType = MenuItem.ItemType.RootWindow;
             switch (type)
             {
                 case PresetLayoutType.MenuWindow:
