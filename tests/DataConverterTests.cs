@@ -52,9 +52,19 @@ namespace Mellero.Tests
             var current = new Map { guId = Guid.NewGuid(), name = "Current", Width = 1, Height = 1 };
             current.terrainHeight.Add(5);
             settings.startMap = start.guId;
+            // 旧イベント: 三人称カメラに切り替えるコマンド (ずらし 0,1,0、角度 -30,10、画角 20、距離 12、0.5 秒)
+            var ev = new Event { guId = Guid.NewGuid(), name = "Old" };
+            start.events.Add(new Event { guId = ev.guId });
+            var script = new Script { guId = Guid.NewGuid() };
+            ev.sheetList.Add(new Event.Sheet { script = script.guId });
+            var command = new Script.Command { type = Script.Command.FuncType.ChangeCameraMode };
+            command.pushAttr(3);
+            foreach (var value in new float[] { 0, 1, 0, -30, 10, 20, 12, 0.5f })
+                command.pushAttr(value);
+            script.commands.Add(command);
             settings.menuSettings.items.Add(new MenuSettings.MenuItem { name = "custom" });
             settings.titleSettings.items.Add(new MenuSettings.MenuItem { name = "mine", version = 5 });
-            catalog.items.AddRange(new RomItem[] { settings, start, half, current });
+            catalog.items.AddRange(new RomItem[] { settings, start, half, current, ev, script });
             Catalog.sInstance = catalog;
             DataConverter.doConvert(catalog);
             return catalog;
@@ -89,9 +99,21 @@ namespace Mellero.Tests
 
             var battleStart = Camera.findCamera(catalog, "BATTLE", Camera.NAME_BATTLE_START);
             var start = catalog.getGameSettings().battleCamera.start;
+            Assert.Equal(Camera.CameraType.Battle, battleStart.cameraType);
             Assert.Equal(start.distance, battleStart.keyFrameList[0].position.Z, 3);
             Assert.Equal(0.5f, battleStart.keyFrameList[0].position.Y, 3);
             Assert.Equal(catalog.getGameSettings().battleCamera.startTime, battleStart.getLastKeyFrame().frame);
+
+            // イベントのカメラコマンドはマップのカメラを再生するコマンドになり、最後のキーは 30 フレーム目に角度と距離の位置
+            var script = catalog.getFilteredItemList(typeof(Script)).Cast<Script>().Single();
+            Assert.All(script.commands, c => Assert.Equal(Script.Command.FuncType.ChangeCameraByAction, c.type));
+            var tracking = catalog.getItemFromGuid<Camera>(script.commands[1].attrList[0].GetGuid());
+            Assert.Equal("Start", tracking.path);
+            var last = tracking.getLastKeyFrame();
+            Assert.Equal(30, last.frame, 3);
+            Assert.Equal(12 * Math.Sin(MathHelper.ToRadians(30)), last.position.Y, 3);
+            Assert.Equal(12 * Math.Cos(MathHelper.ToRadians(30)) * Math.Sin(MathHelper.ToRadians(10)), last.position.X, 3);
+            Assert.Equal(20, last.others.X);
         }
 
         [Fact]
