@@ -26,8 +26,9 @@ namespace Mellero.Common.Rom
             Character,
             Place,
             Location_Attack,
-            None,
-            Object,
+            // 旧カメラの変換で使う名前: 対象なしは主人公を、オブジェクトはマップのイベントを見る
+            None = Location_Main,
+            Object = Character,
         }
 
         public class KeyFrame
