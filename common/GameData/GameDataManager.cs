@@ -1,9 +1,10 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
+using Mellero.Common.GameData;
 using Mellero.Common.Rom;
 
-namespace Mellero.Common.GameData
+namespace Mellero.Common
 {
     public class GameDataManager
     {

@@ -53,6 +53,8 @@ namespace Mellero.Common.Resource
         public enum CommonTexture
         {
             Blank20x20x6,
+            system_icon_mono = Blank20x20x6,
+            LUNAR_EQUIP = Blank20x20x6,
             CURSOR,
             PAGE_ICON,
             ItemPageIcon = PAGE_ICON,
@@ -68,6 +70,7 @@ namespace Mellero.Common.Resource
             Three,
             slice_mode1 = Three,
             Horizontal,
+            CELL = Horizontal,
             GRID,
             Nine,
         }
@@ -172,11 +175,20 @@ namespace Mellero.Common.Resource
             public float y = 1;
         }
 
+        public class ColorDef
+        {
+            public byte r = 255;
+            public byte g = 255;
+            public byte b = 255;
+            public byte a = 255;
+        }
+
         public class NodeDef
         {
             public ResourceRef texture = new ResourceRef();
             public PosDef pos;
             public ScaleDef scale;
+            public ColorDef color = new ColorDef();
         }
 
         public List<NodeDef> nodes = new List<NodeDef>();

@@ -74,6 +74,7 @@ namespace Mellero.Common.Rom
                 TOP_LEFT = LeftTop,
                 TopLeft = LeftTop,
                 UpperLeft = LeftTop,
+                lefttop = LeftTop,
                 CenterTop,
                 CENT_TOP = CenterTop,
                 TopCenter = CenterTop,
@@ -89,6 +90,7 @@ namespace Mellero.Common.Rom
                 Center,
                 CENT_CENT = Center,
                 MiddleCenter = Center,
+                CENTER = Center,
                 RightCenter,
                 RIGHT_CENT = RightCenter,
                 CenterRight = RightCenter,
@@ -140,6 +142,16 @@ namespace Mellero.Common.Rom
                 BasedOnParent,
             }
 
+            // what LayoutDrawer builds from the item (the items under a MenuContainer are its cells)
+            public enum LayoutObjectType
+            {
+                RenderContainer,
+                MenuContainer,
+                RenderPanel,
+                SliderPanel,
+                SpinPanel,
+            }
+
             public enum PosType
             {
                 Absolute,
@@ -151,6 +163,7 @@ namespace Mellero.Common.Rom
             public ItemType itemType = ItemType.Other;
             public ActionType actionType = ActionType.Nop;
             public ActionTypes actionTypes = ActionTypes.NONE;
+            public LayoutObjectType layoutObjectType = LayoutObjectType.RenderPanel;
             public bool visible = true;
             public bool drawable = true;
             public bool hideMyself;

@@ -56,8 +56,8 @@ namespace Mellero.Engine {
                 var gameData = this.gameMain.data.system;
                 gameData.bgmVolume = (int)next_bgmVolume;
                 gameData.seVolume = (int)next_seVolume;
-                gameData.messageSpeed = (GameData.SystemData.MessageSpeed)next_messageSpeed;
-                gameData.cursorPosition = (GameData.SystemData.CursorPosition)next_cursorPosition;
+                gameData.messageSpeed = (Common.GameData.SystemData.MessageSpeed)next_messageSpeed;
+                gameData.cursorPosition = (Common.GameData.SystemData.CursorPosition)next_cursorPosition;
                 Audio.PlaySound(this.gameMain.se.cancel, 0.0f, 1.0f, 1.0f);
                 return;
             }

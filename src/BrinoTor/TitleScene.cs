@@ -1,31 +1,132 @@
-using Microsoft.Xna.Framework;
+using Mellero.Common;
 
 namespace Mellero.Engine
 {
     internal class TitleScene : SceneBase
     {
-        TextDrawer textDrawer;
+        enum State
+        {
+            TITLE,
+            SAVE,
+            CONFIG,
+        }
+
+        const int SAVE_SLOTS = 40;
+
+        TitleDrawerWithLayout titleDrawer;
+        TitleSaveDrawerWithLayout saveDrawer;
+        TitleConfigDrawerWithLayout configDrawer;
+        State state;
 
         public override void initialize()
         {
-            textDrawer = new TextDrawer(0);
+            titleDrawer = new TitleDrawerWithLayout(owner, owner.catalog);
+            saveDrawer = new TitleSaveDrawerWithLayout(owner, owner.catalog);
+            configDrawer = new TitleConfigDrawerWithLayout(owner, owner.catalog);
+            titleDrawer.SetSelectItemEnable((int)TitleDrawerWithLayout.SelectItemKind.Continue, SaveExists());
+            state = State.TITLE;
+        }
+
+        static bool SaveExists()
+        {
+            for (int i = 0; i < SAVE_SLOTS; i++)
+            {
+                if (!string.IsNullOrEmpty(Util.getSaveDate(i, false)))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public override void finalize()
         {
+            titleDrawer.Release();
+            saveDrawer.Release();
+            configDrawer.Release();
         }
 
         public override void Update()
         {
-            if (Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.DECIDE, Input.GameState.MENU))
+            titleDrawer.Update();
+            switch (state)
             {
-                owner.StartNewGame();
+                case State.TITLE:
+                    UpdateTitle();
+                    break;
+                case State.SAVE:
+                    saveDrawer.Update();
+                    if (saveDrawer.Canceled())
+                    {
+                        saveDrawer.Hide();
+                        Back();
+                    }
+                    else if (saveDrawer.Decided() && saveDrawer.SelectSaveDataExist())
+                    {
+                        var data = GameDataManager.Load(owner.catalog, saveDrawer.GetSelectIndex());
+                        owner.TakeOverSettings(data);
+                        owner.ReservationChangeScene(GameMain.Scenes.MAP);
+                    }
+                    break;
+                case State.CONFIG:
+                    configDrawer.Update();
+                    if (configDrawer.SelectCancel())
+                    {
+                        configDrawer.Hide();
+                        Back();
+                    }
+                    break;
             }
+        }
+
+        void UpdateTitle()
+        {
+            if (titleDrawer.IsPlayAnimation())
+            {
+                return;
+            }
+            if (!Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.DECIDE, Input.GameState.MENU) && !titleDrawer.HaveDecidedByTouch())
+            {
+                return;
+            }
+            switch (titleDrawer.CurrentSelectItemKind())
+            {
+                case TitleDrawerWithLayout.SelectItemKind.NewGame:
+                    Audio.PlaySound(owner.se.decide);
+                    owner.StartNewGame();
+                    break;
+                case TitleDrawerWithLayout.SelectItemKind.Continue:
+                    Audio.PlaySound(owner.se.decide);
+                    titleDrawer.Lock();
+                    saveDrawer.Show();
+                    state = State.SAVE;
+                    break;
+                case TitleDrawerWithLayout.SelectItemKind.Option:
+                    Audio.PlaySound(owner.se.decide);
+                    titleDrawer.Lock();
+                    configDrawer.Show();
+                    state = State.CONFIG;
+                    break;
+            }
+        }
+
+        void Back()
+        {
+            titleDrawer.Unlock();
+            state = State.TITLE;
         }
 
         public override void Draw()
         {
-            textDrawer.DrawStringSoloColor(owner.catalog.getGameSettings().name, new Vector2(480, 200), 0, TextDrawer.HorizontalAlignment.Center, Color.White);
+            titleDrawer.Draw();
+            if (state == State.SAVE)
+            {
+                saveDrawer.Draw();
+            }
+            if (state == State.CONFIG)
+            {
+                configDrawer.Draw();
+            }
         }
     }
 }

@@ -1,4 +1,4 @@
-using Mellero.Common;
+using Mellero.Common; using Resource = Mellero.Common.Resource;
 using Mellero.Common.Rom;
 
 namespace Mellero.Engine

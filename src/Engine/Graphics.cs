@@ -130,6 +130,11 @@ namespace Mellero.Engine
         {
         }
 
+        internal static void DrawThumbnail(GameContentCreator.Thumbnail thumbnail, int x, int y, int width, int height, Rectangle clip, Color color)
+        {
+            thumbnail?.GetTexture(width, height);
+        }
+
         public static void DrawChipImageSpecifiedSize(Texture texture, int x, int y, int srcX, int srcY, int width, int height, byte r, byte g, byte b, byte a, int blend)
         {
         }

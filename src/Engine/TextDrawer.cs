@@ -16,6 +16,7 @@ namespace Mellero.Engine
         {
             Top,
             Center,
+            Bottom,
         }
 
         const int FONT_SIZE = 24;

@@ -1,6 +1,6 @@
 using Microsoft.Xna.Framework;
 using Mellero.Common;
-using Mellero.Common.Rom.MenuSettings;
+using Mellero.Common.Rom;
 
 namespace Mellero.Engine
 {
@@ -8,12 +8,12 @@ namespace Mellero.Engine
     {
         internal int MenuIndex { get; set; }
 
-        private MenuItem menuItem;
+        private MenuSettings.MenuItem menuItem;
         private AbstractRenderObject menuRenderObject;
         private bool isPreview;
         private bool isHidding;
 
-        internal RenderContainer(Catalog catalog, AbstractRenderObject parent, MenuItem menuItem, bool isPreview)
+        internal RenderContainer(Catalog catalog, AbstractRenderObject parent, MenuSettings.MenuItem menuItem, bool isPreview)
             : base(catalog, menuItem.guid, parent, menuItem.drawable, menuItem.pos, Vector2.Zero, menuItem.size, menuItem.scale, 1.0f, menuItem)
         {
             this.menuItem = menuItem;

@@ -4,8 +4,7 @@ using SharpKmyGfx;
 
 using Microsoft.Xna.Framework;
 using Mellero.Common.Rom;
-using Mellero.Common.Rom.MenuSettings;
-using Mellero.Common.Resource;
+using Mellero.Common.Resource; using Texture = Mellero.Common.Resource.Texture;
 using Mellero.Common.GameData;
 using Mellero.Common;
 using System.Text.RegularExpressions;
@@ -97,7 +96,7 @@ namespace Mellero.Engine
         TouchColliders4Column sliderCollider = new TouchColliders4Column();
 
         internal SliderRenderer(GameMain gameMain, Catalog catalog, AbstractRenderObject parent,
-            AbstractRenderObject.RenderProperty renderProperty, MenuItem.Origin origin,
+            AbstractRenderObject.RenderProperty renderProperty, MenuSettings.MenuItem.Origin origin,
             SliderProperty sliderProperty, bool isPreview)
             : base(System.Guid.Empty, parent, renderProperty)
         {

@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using Mellero.Common.Resource;
+using Mellero.Common.Resource; using Texture = Mellero.Common.Resource.Texture;
 
 namespace Mellero.Engine
 {

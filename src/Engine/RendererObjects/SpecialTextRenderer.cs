@@ -10,9 +10,8 @@ using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using System.Diagnostics.Contracts;
 using Mellero.Common;
-using Mellero.Common.Rom.MenuSettings;
+using Mellero.Common.Rom;
 using Mellero.Common.Resource;
-using Mellero.Engine.Menu;
 using System.Diagnostics;
 
 namespace Mellero.Engine
@@ -30,7 +29,7 @@ namespace Mellero.Engine
         internal class SpecialTextProperty
         {
             internal string Text { get; set; }
-            internal MenuItem.TextEffect TextEffect { get; set; }
+            internal MenuSettings.MenuItem.TextEffect TextEffect { get; set; }
             internal bool UseMultiLine { get; set; }
 
             internal bool UseClipRect { get; set; }
@@ -38,11 +37,11 @@ namespace Mellero.Engine
             internal SpecialTextProperty()
             {
                 Text = string.Empty;
-                TextEffect = MenuItem.TextEffect.None;
+                TextEffect = MenuSettings.MenuItem.TextEffect.None;
                 UseMultiLine = false;
                 UseClipRect = true;
             }
-            internal SpecialTextProperty(string text, MenuItem.TextEffect textEffect, bool useMultiLine, bool useClipRect) : this()
+            internal SpecialTextProperty(string text, MenuSettings.MenuItem.TextEffect textEffect, bool useMultiLine, bool useClipRect) : this()
             {
                 Text = text;
                 TextEffect = textEffect;
@@ -64,7 +63,7 @@ namespace Mellero.Engine
         float textScale;
         TextDrawer.VerticalAlignment verticalAlignment;
         TextDrawer.HorizontalAlignment horizontalAlignment;
-        MenuItem.TextEffect textEffect;
+        MenuSettings.MenuItem.TextEffect textEffect;
         MenuSubContainer menuSubContainer;
         RenderPanel renderPanel;
 
@@ -74,7 +73,7 @@ namespace Mellero.Engine
         bool useMultiLine;
         bool useClipRect;
 
-        internal SpecialTextRenderer(GameMain gameMain, Catalog catalog, AbstractRenderObject parent, RenderProperty renderProperty, MenuItem.Origin origin, SpecialTextProperty specialTextProperty, bool isPreview) : base(Guid.Empty, parent, renderProperty)
+        internal SpecialTextRenderer(GameMain gameMain, Catalog catalog, AbstractRenderObject parent, RenderProperty renderProperty, MenuSettings.MenuItem.Origin origin, SpecialTextProperty specialTextProperty, bool isPreview) : base(Guid.Empty, parent, renderProperty)
         {
             this.gameMain = gameMain;
             this.catalog = catalog;
@@ -91,47 +90,47 @@ namespace Mellero.Engine
             this.textScale = renderProperty.Scale.X * 0.33333334f;
             switch (origin)
             {
-                case MenuItem.Origin.TopLeft:
+                case MenuSettings.MenuItem.Origin.TopLeft:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Top;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Left;
                     break;
 
-                case MenuItem.Origin.TopCenter:
+                case MenuSettings.MenuItem.Origin.TopCenter:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Top;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Center;
                     break;
 
-                case MenuItem.Origin.TopRight:
+                case MenuSettings.MenuItem.Origin.TopRight:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Top;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Right;
                     break;
 
-                case MenuItem.Origin.CenterLeft:
+                case MenuSettings.MenuItem.Origin.CenterLeft:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Center;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Left;
                     break;
 
-                case MenuItem.Origin.Center:
+                case MenuSettings.MenuItem.Origin.Center:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Center;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Center;
                     break;
 
-                case MenuItem.Origin.CenterRight:
+                case MenuSettings.MenuItem.Origin.CenterRight:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Center;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Right;
                     break;
 
-                case MenuItem.Origin.BottomLeft:
+                case MenuSettings.MenuItem.Origin.BottomLeft:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Bottom;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Left;
                     break;
 
-                case MenuItem.Origin.BottomCenter:
+                case MenuSettings.MenuItem.Origin.BottomCenter:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Bottom;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Center;
                     break;
 
-                case MenuItem.Origin.BottomRight:
+                case MenuSettings.MenuItem.Origin.BottomRight:
                     this.verticalAlignment = TextDrawer.VerticalAlignment.Bottom;
                     this.horizontalAlignment = TextDrawer.HorizontalAlignment.Right;
                     break;
@@ -216,24 +215,24 @@ namespace Mellero.Engine
                     float padding;
                     switch (textEffect)
                     {
-                        case MenuItem.TextEffect.None:
+                        case MenuSettings.MenuItem.TextEffect.None:
                             textDrawer.DrawStringSoloColor(this.font, text, position, size, this.horizontalAlignment, this.verticalAlignment, color, cliprect, scale);
                             break;
 
-                        case MenuItem.TextEffect.Outline:
+                        case MenuSettings.MenuItem.TextEffect.Outline:
                             textDrawer.DrawString(this.font, text, position, size, this.horizontalAlignment, this.verticalAlignment, color, cliprect, scale);
                             break;
 
-                        case MenuItem.TextEffect.Shadow:
+                        case MenuSettings.MenuItem.TextEffect.Shadow:
                             Color shadowColor = new Color(0, 0, 0, alpha / 2);
                             textDrawer.DrawStringSoloColor(this.font, text, position + new Vector2(3 * scale, 3 * scale), size, this.horizontalAlignment, this.verticalAlignment, shadowColor, cliprect, scale);
                             textDrawer.DrawStringSoloColor(this.font, text, position, size, this.horizontalAlignment, this.verticalAlignment, color, cliprect, scale);
                             break;
 
-                        case MenuItem.TextEffect.Mask:
+                        case MenuSettings.MenuItem.TextEffect.Mask:
                             break;
 
-                        case MenuItem.TextEffect.MaskShadow:
+                        case MenuSettings.MenuItem.TextEffect.MaskShadow:
                             break;
 
                         default:

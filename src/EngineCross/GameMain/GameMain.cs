@@ -44,6 +44,8 @@ namespace Mellero.Engine
             instance = this;
             this.gamePath = gamePath;
             catalog = Catalog.load(gamePath);
+            // タイトルの設定（音量など）はゲームが始まる前からここに入る
+            data = new GameDataManager();
             GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
             Input.Initialize(new TextInputConfigStreamer(), Path.Combine(gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION), Path.Combine(gamePath, PAD_CONFIG_NAME));
         }
@@ -114,8 +116,18 @@ namespace Mellero.Engine
 
         internal void StartNewGame()
         {
-            data = GameDataManager.CreateNew(catalog);
+            TakeOverSettings(GameDataManager.CreateNew(catalog));
             ReservationChangeScene(Scenes.MAP);
+        }
+
+        // 新しいゲームデータに、いまの設定（音量・メッセージ速度・カーソル記憶）を引き継ぐ
+        internal void TakeOverSettings(GameDataManager next)
+        {
+            next.system.bgmVolume = data.system.bgmVolume;
+            next.system.seVolume = data.system.seVolume;
+            next.system.messageSpeed = data.system.messageSpeed;
+            next.system.cursorPosition = data.system.cursorPosition;
+            data = next;
         }
 
         internal void DoSave(int index)

@@ -4,17 +4,16 @@ using Mellero.Common.Rom;
 
 using Microsoft.Xna.Framework;
 
-using Mellero.Common.Rom.MenuSettings;
 
 namespace Mellero.Engine
 {
     class SpinPanel : AbstractRenderObject
     {
-        MenuItem menuItem = null;
+        MenuSettings.MenuItem menuItem = null;
 
         SpinRenderer spinRender = null;
 
-        internal SpinPanel(GameMain gameMain, Catalog catalog, AbstractRenderObject parent, MenuItem menuItem, bool isPreview) : base(menuItem.guid, parent, menuItem.drawable, menuItem.pos, menuItem.size, menuItem.scale)
+        internal SpinPanel(GameMain gameMain, Catalog catalog, AbstractRenderObject parent, MenuSettings.MenuItem menuItem, bool isPreview) : base(menuItem.guid, parent, menuItem.drawable, menuItem.pos, menuItem.size, menuItem.scale)
         {
             this.menuItem = menuItem;
 

@@ -6,7 +6,6 @@ using Mellero.Common;
 using Mellero.Common.GameData;
 using Mellero.Common.Rom;
 using Mellero.Common.Resource;
-using Mellero.Common.Rom.MenuSettings;
 using Microsoft.Xna.Framework;
 
 namespace Mellero.Engine
@@ -122,7 +121,7 @@ namespace Mellero.Engine
             private set;
         }
 
-        internal SpinRenderer(GameMain gameMain, Catalog catalog, AbstractRenderObject parent, RenderProperty renderProperty, MenuItem.Origin origin, SpinProperty spinProperty, bool isPreview) : base(Guid.Empty, parent, renderProperty)
+        internal SpinRenderer(GameMain gameMain, Catalog catalog, AbstractRenderObject parent, RenderProperty renderProperty, MenuSettings.MenuItem.Origin origin, SpinProperty spinProperty, bool isPreview) : base(Guid.Empty, parent, renderProperty)
         {
             this.gameMain = gameMain;
 
@@ -174,8 +173,8 @@ namespace Mellero.Engine
 
             this.textOffset = spinProperty.TextOffset;
             renderProperty.Offset = spinProperty.TextOffset;
-            SpecialTextRenderer.SpecialTextProperty specialTextProperty = new SpecialTextRenderer.SpecialTextProperty(texts[Value], MenuItem.TextEffect.none, false, false);
-            this.SpecialTextRenderer = new SpecialTextRenderer(gameMain, catalog, parent, renderProperty, MenuItem.Origin.Center, specialTextProperty, isPreview);
+            SpecialTextRenderer.SpecialTextProperty specialTextProperty = new SpecialTextRenderer.SpecialTextProperty(texts[Value], MenuSettings.MenuItem.TextEffect.none, false, false);
+            this.SpecialTextRenderer = new SpecialTextRenderer(gameMain, catalog, parent, renderProperty, MenuSettings.MenuItem.Origin.Center, specialTextProperty, isPreview);
             this.SpecialTextRenderer.ChangeText(this.texts[this.Value]);
 
             this.leftCollider = new TouchRectCollider(Vector2.Zero, Vector2.Zero);

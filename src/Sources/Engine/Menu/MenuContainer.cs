@@ -79,7 +79,7 @@ namespace Mellero.Engine
             AbstractRenderObject.RenderProperty renderProperty = new RenderProperty(drawable, Vector2.Zero, Vector2.Zero, Size, scale, menuItem.GetWindowColor(), alpha);
             if (menuItem.useAsRect)
             {
-                menuRenderObject = new RectRenderer(catalog, null, renderProperty);
+                menuRenderObject = new RectRenderer(catalog, null, renderProperty, null);
             }
             else
             {

@@ -72,7 +72,7 @@ namespace Mellero.Engine
 				return ret;
 			}
 
-			public static Thumbnail create(GfxResourceBase inGraphic, bool inIsAnimation)
+			public static Thumbnail create(GfxResourceBase inGraphic, bool inIsAnimation = false)
 			{
 				if (inGraphic != null)
 				{

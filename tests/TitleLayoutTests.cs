@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using Mellero.Common;
+using Mellero.Common.Rom;
+using Mellero.Engine;
+using Xunit;
+
+namespace Mellero.Tests
+{
+    public class TitleLayoutTests
+    {
+        // 見本のゲームを写し、slots の番号にセーブを作ってから keys で走らせる（セーブは 2 番目のマップ、先頭の HP 77）
+        static GameMain PlayWithSaves(string keys, out string output, params int[] slots)
+        {
+            var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(gamePath);
+            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
+                File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
+            var catalog = Catalog.load(gamePath);
+            GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
+            foreach (var slot in slots)
+            {
+                var data = GameDataManager.CreateNew(catalog);
+                data.currentMap = new Guid("00000000-0000-0000-0000-000000000102");
+                data.party.Players[0].hitpoint = 77;
+                GameDataManager.Save(data, slot);
+            }
+            var writer = new StringWriter();
+            SharpKmy.Entry.setInput(new StringReader(keys));
+            SharpKmy.Entry.setOutput(writer);
+            Assert.Equal(0, Mellero.Player.Program.Main(new[] { gamePath }));
+            output = writer.ToString();
+            return GameMain.instance;
+        }
+
+        [Fact]
+        public void ContinueListsTheSavesAndLoadsTheChosenSlot()
+        {
+            string output;
+            var game = PlayWithSaves("Down\nZ\nDown\nZ\n", out output, 1);
+
+            Assert.Contains("Save 1", output);
+            Assert.Contains("Forest Path", output);
+            Assert.Contains("Aren", output);
+            Assert.Contains("HP 77/120", output);
+            Assert.IsType<MapScene>(game.scene);
+            Assert.Equal("Forest Path", game.mapScene.map.name);
+            Assert.Equal(77, (int)game.data.party.Players[0].hitpoint);
+        }
+
+        [Fact]
+        public void OptionChangesTheVolumeAndNewGameKeepsIt()
+        {
+            string output;
+            var game = PlayWithSaves("Down\nZ\nLeft\nLeft\nX\nUp\nZ\n", out output);
+
+            Assert.Contains("98", output);
+            Assert.IsType<MapScene>(game.scene);
+            Assert.Equal(98, game.data.system.bgmVolume);
+            Assert.Equal(100, game.data.system.seVolume);
+        }
+
+        [Fact]
+        public void ContinueIsSkippedWithoutSaves()
+        {
+            string output;
+            var game = PlayWithSaves("Down\nZ\nX\n", out output);
+
+            Assert.Contains("BGM", output);
+            Assert.IsType<TitleScene>(game.scene);
+        }
+
+        [Fact]
+        public void TheSaveListPagesOnAndWrapsWithinThePage()
+        {
+            string output;
+            var game = PlayWithSaves("Down\nZ\nRight\nUp\nZ\n", out output, 7);
+
+            Assert.Contains("Save 5", output);
+            Assert.Equal("Forest Path", game.mapScene.map.name);
+        }
+
+        [Fact]
+        public void SlidersAndSpinsStopAtTheirLimitsAndRestoreDefaults()
+        {
+            string output;
+            var game = PlayWithSaves("Down\nZ\nRight\nDown\nDown\nRight\nRight\nDown\nLeft\nX\nUp\nZ\n", out output);
+
+            Assert.Equal(100, game.data.system.bgmVolume);
+            Assert.Equal(Common.GameData.SystemData.MessageSpeed.SLOW, game.data.system.messageSpeed);
+            Assert.Equal(Common.GameData.SystemData.CursorPosition.KEEP, game.data.system.cursorPosition);
+
+            game = PlayWithSaves("Down\nZ\nLeft\nDown\nDown\nLeft\nDown\nDown\nZ\nX\n", out output);
+
+            Assert.Equal(100, game.data.system.bgmVolume);
+            Assert.Equal(Common.GameData.SystemData.MessageSpeed.NORMAL, game.data.system.messageSpeed);
+        }
+    }
+}
