@@ -1,6 +1,5 @@
 using Mellero.Common;
 using Mellero.Common.Rom;
-using Mellero.Engine.Viewport.Menu;
 
 namespace Mellero.Engine
 {
