@@ -89,7 +89,9 @@ namespace Mellero.Engine
             {
                 return;
             }
-            switch (titleDrawer.CurrentSelectItemKind())
+            // タイトルのレイアウトがないゲームでは New Game のみ
+            var kind = titleDrawer.GetSelectIndex() < 0 ? TitleDrawerWithLayout.SelectItemKind.NewGame : titleDrawer.CurrentSelectItemKind();
+            switch (kind)
             {
                 case TitleDrawerWithLayout.SelectItemKind.NewGame:
                     Audio.PlaySound(owner.se.decide);
