@@ -9,7 +9,7 @@ namespace Mellero.Tests
 {
     public class TitleLayoutTests
     {
-        // 見本のゲームを写し、slots の番号にセーブを作ってから keys で走らせる（セーブは 2 番目のマップ、先頭の HP 77）
+        // 見本のゲームを写し、slots の番号にセーブを作ってから keys で走らせる（セーブは 2 番目のマップ、先頭の HP 77、BGM 40）
         static GameMain PlayWithSaves(string keys, out string output, params int[] slots)
         {
             var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
@@ -23,6 +23,7 @@ namespace Mellero.Tests
                 var data = GameDataManager.CreateNew(catalog);
                 data.currentMap = new Guid("00000000-0000-0000-0000-000000000102");
                 data.party.Players[0].hitpoint = 77;
+                data.system.bgmVolume = 40;
                 GameDataManager.Save(data, slot);
             }
             var writer = new StringWriter();
@@ -46,11 +47,13 @@ namespace Mellero.Tests
             Assert.IsType<MapScene>(game.scene);
             Assert.Equal("Forest Path", game.mapScene.map.name);
             Assert.Equal(77, (int)game.data.party.Players[0].hitpoint);
+            Assert.Equal(40, game.data.system.bgmVolume);
         }
 
         [Fact]
         public void OptionChangesTheVolumeAndNewGameKeepsIt()
         {
+            // Continue is greyed without saves: Down goes to Option
             string output;
             var game = PlayWithSaves("Down\nZ\nLeft\nLeft\nX\nUp\nZ\n", out output);
 
@@ -61,13 +64,14 @@ namespace Mellero.Tests
         }
 
         [Fact]
-        public void ContinueIsSkippedWithoutSaves()
+        public void SettingsChangedAtTheTitleOverrideTheLoadedOnes()
         {
             string output;
-            var game = PlayWithSaves("Down\nZ\nX\n", out output);
+            var game = PlayWithSaves("Down\nDown\nZ\nDown\nDown\nRight\nX\nUp\nZ\nDown\nZ\n", out output, 1);
 
-            Assert.Contains("BGM", output);
-            Assert.IsType<TitleScene>(game.scene);
+            Assert.Equal("Forest Path", game.mapScene.map.name);
+            Assert.Equal(100, game.data.system.bgmVolume);
+            Assert.Equal(Common.GameData.SystemData.MessageSpeed.SLOW, game.data.system.messageSpeed);
         }
 
         [Fact]

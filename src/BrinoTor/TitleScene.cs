@@ -17,6 +17,8 @@ namespace Mellero.Engine
         TitleSaveDrawerWithLayout saveDrawer;
         TitleConfigDrawerWithLayout configDrawer;
         State state;
+        // タイトルのオプションで設定を変えたか（変えたときはロードしたデータにも引き継ぐ）
+        bool configured;
 
         public override void initialize()
         {
@@ -64,7 +66,14 @@ namespace Mellero.Engine
                     else if (saveDrawer.Decided() && saveDrawer.SelectSaveDataExist())
                     {
                         var data = GameDataManager.Load(owner.catalog, saveDrawer.GetSelectIndex());
-                        owner.TakeOverSettings(data);
+                        if (configured)
+                        {
+                            owner.TakeOverSettings(data);
+                        }
+                        else
+                        {
+                            owner.data = data;
+                        }
                         owner.ReservationChangeScene(GameMain.Scenes.MAP);
                     }
                     break;
@@ -73,6 +82,7 @@ namespace Mellero.Engine
                     if (configDrawer.SelectCancel())
                     {
                         configDrawer.Hide();
+                        configured = true;
                         Back();
                     }
                     break;
