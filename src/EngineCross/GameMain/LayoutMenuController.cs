@@ -103,6 +103,8 @@ namespace Mellero.Engine
 
         internal override void Show()
         {
+            Parent.M?.LockControl();
+            Parent.M?.ExclusionAllEvents();
             var party = GameMain.data.party;
             SelectHero = party.PlayerCount > 0 ? party.Players[0] : null;
             mainMenu.PreviousState = null;
@@ -114,8 +116,8 @@ namespace Mellero.Engine
 
         internal override void goToClose()
         {
-            Parent.M.UnlockControl();
-            Parent.M.ExclusionAllEvents(null, false);
+            Parent.M?.UnlockControl();
+            Parent.M?.ExclusionAllEvents(null, false);
         }
 
         internal override void ShowSaveScreen()
