@@ -4,71 +4,17 @@ using Mellero.Common.GameData;
 using Mellero.Common.Resource;
 using Mellero.Common.Rom;
 
-// The layout files (GameContentCreator, BattleContentReplacer, MapRenderer) read members that other issues bring.
+// The layout files (GameContentCreator, BattleContentReplacer, SliderRenderer) read members that the battle (issue 6) brings.
 // Until they land, those members are declared here with the names and types the callers use, and hold nothing:
-// no pause menu (mapScene.menuWindow null), no battle (battleSequenceManager null), no map thumbnail.
+// no battle (battleSequenceManager null).
 // Delete each section when its issue brings the real one.
 namespace Mellero.Engine
 {
-    // issue 4: MenuControllerBase (BrinoTor/engine/Scene/NPause.cs) and CommonWindow (MelleroEngine_2/Game/CommonWindow/CommonWindow.cs)
-    internal abstract class MenuControllerBase
-    {
-        internal CommonWindow.ParamSet Res { get; set; }
-
-        internal CommonWindow.ImageInstance[] RefreshPartyChr(Party party, CommonWindow.ImageInstance[] imageInstances)
-        {
-            return imageInstances;
-        }
-    }
-
-    internal class CommonWindow
-    {
-        internal class ImageInstance
-        {
-            internal Texture image;
-            internal GfxResourceBase graphic;
-        }
-
-        internal class ParamSet
-        {
-            internal ImageInstance[] partyChars;
-            internal ImageInstance[] reserveChars;
-        }
-    }
-
-    // issues 4, 5 and 6: the pause menu, the hero and the battle on the map scene
+    // issue 6: the battle on the map scene
     public partial class MapScene
     {
-        internal MenuControllerBase menuWindow;
-        internal MapCharacter hero;
         internal BattleSequenceManager battleSequenceManager;
         internal bool isBattle;
-    }
-
-    // issue 5: the hero's position and the map chips
-    public partial class MapCharacter
-    {
-        internal Vector3 pos;
-    }
-
-    internal class ChipSetInfo
-    {
-        internal bool build(Map rom, out SharpKmyGfx.Texture colTexture, out SharpKmyGfx.Texture nrmTexture, out SharpKmyGfx.Texture mskTexture, bool animate)
-        {
-            colTexture = null;
-            nrmTexture = null;
-            mskTexture = null;
-            return false;
-        }
-
-        internal void Reset()
-        {
-        }
-
-        internal Color getTerrainReplesentativeColor(System.Guid chip)
-        {
-            return Color.White;
-        }
     }
 
     // issue 6: what BattleContentReplacer reads of the battle

@@ -5,7 +5,7 @@ using Mellero.Common.Rom;
 
 namespace Mellero.Common.Resource
 {
-    public class GfxResourceBase : RomItem
+    public partial class GfxResourceBase : RomItem
     {
         public string path = "";
         public ResourceRef gfxResourceId = new ResourceRef();
@@ -96,6 +96,10 @@ namespace Mellero.Common.Resource
 
         public SharpKmyGfx.Texture getTexture()
         {
+            if (texture == null)
+            {
+                texture = SharpKmyGfx.Texture.load(path);
+            }
             return texture;
         }
 

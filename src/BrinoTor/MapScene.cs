@@ -12,6 +12,8 @@ namespace Mellero.Engine
         {
             map = owner.catalog.getItemFromGuid<Map>(owner.data.currentMap);
             textDrawer = new TextDrawer(0);
+            initializeMap();
+            InitializeMenu();
         }
 
         public override void finalize()
@@ -20,11 +22,16 @@ namespace Mellero.Engine
 
         public override void Update()
         {
+            if (!UpdateMenu())
+            {
+                UpdateMap();
+            }
         }
 
         public override void Draw()
         {
-            textDrawer.DrawStringSoloColor(map.name, new Vector2(16, 16), 0, TextDrawer.HorizontalAlignment.Left, Color.White);
+            DrawMap();
+            DrawMenu();
         }
 
         internal void ReservationChangeScene(GameMain.Scenes scene)

@@ -30,6 +30,11 @@ namespace Mellero.Engine
             ViewportHeight = height;
         }
 
+        public static SharpKmyGfx.ParticleInstance LoadParticle(string path, uint maxCount)
+        {
+            return new SharpKmyGfx.ParticleInstance(path, (int)maxCount);
+        }
+
         public static void LoadImage(Texture texture)
         {
         }
@@ -50,12 +55,12 @@ namespace Mellero.Engine
 
         public static int GetImageWidth(Texture texture)
         {
-            return texture == null ? 0 : SharpKmyGfx.Texture.load(texture.path).getWidth();
+            return texture == null ? 0 : texture.getTexture().getWidth();
         }
 
         public static int GetImageHeight(Texture texture)
         {
-            return texture == null ? 0 : SharpKmyGfx.Texture.load(texture.path).getHeight();
+            return texture == null ? 0 : texture.getTexture().getHeight();
         }
 
         public static void DrawImage(Texture texture, Rectangle dest, Rectangle src)

@@ -42,12 +42,14 @@ namespace Mellero.Engine
         public GameMain(string gamePath)
         {
             instance = this;
-            this.gamePath = gamePath;
-            catalog = Catalog.load(gamePath);
+            this.gamePath = Path.GetFullPath(gamePath);
+            // windowParameters.xml や res/ などフォルダなしで書かれたファイルはゲームのフォルダのもの
+            Directory.SetCurrentDirectory(this.gamePath);
+            catalog = Catalog.load(this.gamePath);
             // タイトルの設定（音量など）はゲームが始まる前からここに入る
             data = new GameDataManager();
-            GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
-            Input.Initialize(new TextInputConfigStreamer(), Path.Combine(gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION), Path.Combine(gamePath, PAD_CONFIG_NAME));
+            GameDataManager.sSaveDir = Path.Combine(this.gamePath, "save");
+            Input.Initialize(new TextInputConfigStreamer(), Path.Combine(this.gamePath, INPUT_CONFIG_NAME + TextInputConfigStreamer.CONFIG_EXTENSION), Path.Combine(this.gamePath, PAD_CONFIG_NAME));
         }
 
         public static float getElapsedTime()
