@@ -104,7 +104,7 @@ namespace Mellero.Engine
             this.unit = unit;
         }
 
-        public bool build(Map map, out SharpKmyGfx.Texture col, out SharpKmyGfx.Texture nrm, out SharpKmyGfx.Texture msk)
+        public bool build(Map map, out SharpKmyGfx.Texture col, out SharpKmyGfx.Texture nrm, out SharpKmyGfx.Texture msk, bool animate = true)
         {
             int count = Math.Max(1, map.getChipList().Count + map.getStairList().Count);
             col = new SharpKmyGfx.Texture();
@@ -125,9 +125,9 @@ namespace Mellero.Engine
         }
 
         // 地図の縮小図の色 (チップの絵がないので灰色)
-        public System.Drawing.Color getTerrainReplesentativeColor(Guid chip)
+        public Microsoft.Xna.Framework.Color getTerrainReplesentativeColor(Guid chip)
         {
-            return System.Drawing.Color.Gray;
+            return Microsoft.Xna.Framework.Color.Gray;
         }
 
         public System.Drawing.Bitmap exportMapTexture(Map map)

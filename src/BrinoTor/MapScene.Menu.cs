@@ -16,7 +16,9 @@ namespace Mellero.Engine
 
         void InitializeMenu()
         {
-            menuWindow = new ModernMenuController();
+            // ゲームデータのメインメニューのレイアウトが使われていればレイアウトメニュー
+            var mainMenus = owner.catalog.getLayoutProperties().FindAllLayoutsWithUsage(Mellero.Common.Rom.LayoutProperties.LayoutNode.UsageInGame.mainMenu);
+            menuWindow = mainMenus.Exists(x => x.UseInGame) ? (MenuControllerBase)new LayoutMenuController() : new ModernMenuController();
             menuWindow.Parent = this;
             menuWindow.Initialize();
         }

@@ -51,7 +51,7 @@ namespace Mellero.Engine
         }
 
         // 幅に収まるように文字列を分ける
-        internal static List<string> SplitStringInnerWidth(string text, int width, TextDrawer textDrawer, float scale, SharpKmyGfx.Font font)
+        internal static string[] SplitStringInnerWidth(string text, int width, TextDrawer textDrawer, float scale, SharpKmyGfx.Font font)
         {
             var result = new List<string>();
             foreach (var line in text.Split('\n'))
@@ -67,7 +67,7 @@ namespace Mellero.Engine
                 }
                 result.Add(rest);
             }
-            return result;
+            return result.ToArray();
         }
     }
 }
