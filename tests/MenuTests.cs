@@ -50,6 +50,21 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void TheExplanationWindowOfTheMenuSettingsShowsWithTheMenu()
+        {
+            string output;
+            Action<string> addExplanation = dir =>
+            {
+                var file = Path.Combine(dir, "game.xml");
+                File.WriteAllText(file, File.ReadAllText(file).Replace("<menuSettings>\n        <items>",
+                    "<menuSettings>\n        <items><item><itemType>LongExplanationWindow</itemType><text>Choose an entry</text></item>"));
+            };
+            var game = PlayerStartTests.Play("Z\nX\n", out output, addExplanation);
+
+            Assert.Contains("Choose an entry", output);
+        }
+
+        [Fact]
         public void PotionHealsTheChosenMemberAndIsUsedUp()
         {
             string output;

@@ -1,47 +1,60 @@
+using System.Collections.Generic;
+using Mellero.Common.Rom;
+
 namespace Mellero.Engine
 {
     /// <summary>
-    /// メニューの飾りの部品 (ゲーム設定の MenuSettings の項目1つ) を表示する
+    /// メニューの飾りの部品 (ゲーム設定の MenuSettings の項目1つ) を表示する: 描画は LayoutDrawer に任せる
     /// </summary>
     internal class MenuGuiContainer
     {
-        private CommonWindow.ParamSet p;
-        private bool visible;
+        private LayoutDrawer layoutDrawer;
 
         internal void Initialize(CommonWindow.ParamSet paramSet)
         {
-            p = paramSet;
+            if (paramSet.def == null)
+            {
+                return;
+            }
+            var settings = new MenuSettings();
+            settings.items = new List<MenuSettings.MenuItem> { paramSet.def };
+            layoutDrawer = new LayoutDrawer(GameMain.instance, paramSet.owner.Parent.owner.catalog, settings, false);
         }
 
         internal void setContents()
         {
+            layoutDrawer?.ConfigureContentProperty(-1);
         }
 
         internal void Show()
         {
-            visible = true;
+            layoutDrawer?.Show();
         }
 
         internal void Hide()
         {
-            visible = false;
+            layoutDrawer?.Hide();
         }
 
         internal void Restart()
         {
-            visible = true;
+            layoutDrawer?.Hide();
+            layoutDrawer?.Show();
         }
 
         internal void Update()
         {
+            layoutDrawer?.Update();
         }
 
         internal void Draw()
         {
+            layoutDrawer?.Draw();
         }
 
         internal void UnLoadTextures()
         {
+            layoutDrawer?.Release();
         }
     }
 }
