@@ -76,6 +76,24 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void AnItemThatCallsACommonEventClosesTheMenuAndTheEventRuns()
+        {
+            string output;
+            Action<string> bell = dir =>
+            {
+                var file = Path.Combine(dir, "game.xml");
+                File.WriteAllText(file, File.ReadAllText(file)
+                    .Replace("<hitpoint>50</hitpoint>", "<commonExec>00000000-0000-0000-0000-000000000901</commonExec>")
+                    .Replace("  </items>\n  <layoutProperties>", "<Event><guId>00000000-0000-0000-0000-000000000901</guId><name>Bell</name><commands><cmd type=\"Message\" text=\"The bell rings.\" /></commands></Event></items>\n  <layoutProperties>"));
+            };
+            var game = PlayerStartTests.Play("Z\nX\nZ\nZ\nZ\n", out output, bell);
+
+            Assert.False(game.mapScene.menuWindow.isVisible());
+            Assert.Contains("The bell rings.", output);
+            Assert.Equal(2, Party.GetItemNum(Potion, false));
+        }
+
+        [Fact]
         public void ItemsAreRefusedOnAFullMemberAndWhenNotUsableInTheField()
         {
             string output;

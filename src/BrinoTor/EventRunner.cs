@@ -48,10 +48,16 @@ namespace Mellero.Engine
 
         internal void Start(MapCharacter chr)
         {
+            Start(chr, chr.rom);
+        }
+
+        // コモンイベントは主人公を主語にして実行する
+        internal void Start(MapCharacter chr, Event ev)
+        {
             if (current != null)
                 return;
             current = chr;
-            commands = new Queue<Event.Command>(chr.rom.commands);
+            commands = new Queue<Event.Command>(ev.commands);
         }
 
         internal void Update()

@@ -76,18 +76,32 @@ namespace Mellero.Engine
             toastFrames = TOAST_FRAMES;
         }
 
-        internal object ExecCommon(Guid commonEvent)
+        // アイテムやスキルから呼ばれるコモンイベント (カタログのイベント) を始める: 始まれば実行するものを返す
+        internal EventRunner ExecCommon(Guid commonEvent)
         {
-            return null;
+            var ev = owner.catalog.getItemFromGuid<Mellero.Common.Rom.Event>(commonEvent);
+            if (ev == null || eventRunner.isRunning())
+            {
+                return null;
+            }
+            eventRunner.Start(hero, ev);
+            return eventRunner;
         }
 
-        internal object GetScriptRunner(Guid commonEvent)
+        // そのコモンイベントがあれば、それを実行するもの
+        internal EventRunner GetScriptRunner(Guid commonEvent)
         {
-            return null;
+            return owner.catalog.getItemFromGuid<Mellero.Common.Rom.Event>(commonEvent) == null ? null : eventRunner;
         }
 
+        // 先頭のメンバーが変わった (進化した) ときに主人公の見た目を取り直す
         internal void RefreshHeroMapChr(bool changeGraphic)
         {
+            var graphic = owner.catalog.getItemFromGuid<Mellero.Common.Resource.GfxResourceBase>(owner.data.party.getPlayerGraphic(0));
+            if (changeGraphic && graphic != null)
+            {
+                hero.ChangeGraphic(graphic);
+            }
         }
     }
 }
