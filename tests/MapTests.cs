@@ -44,6 +44,35 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void TheHerosSpriteFollowsHimAndPlaysItsWalkMotionWhileHeSteps()
+        {
+            string output;
+            var game = PlayerStartTests.Play("Z\n", out output);
+            var hero = game.mapScene.hero;
+            var sprite = hero.mapSprite;
+            var motion = typeof(MapSprite).GetField("currentMotionName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Equal("wait", motion.GetValue(sprite));
+
+            // 一歩の間、マップ画面をゲームの繰り返しと同じ順に回す
+            SharpKmy.Entry.setInput(new StringReader("Down\n"));
+            var motions = new System.Collections.Generic.List<string>();
+            while (SharpKmy.Entry.update())
+            {
+                Input.Update();
+                game.mapScene.Update();
+                game.mapScene.Draw();
+                SharpKmy.Entry.endFrame();
+                motions.Add((string)motion.GetValue(sprite));
+                Assert.Equal(hero.pos.Z, sprite.getPosition().z, 3);
+            }
+            Assert.Equal("walk", motions[0]);
+            Assert.Equal("wait", motions.Last());
+            Assert.Equal(4.5f, sprite.getPosition().x, 3);
+            Assert.Equal(1f, sprite.getPosition().y, 3);
+            Assert.Equal(5.5f, sprite.getPosition().z, 3);
+        }
+
+        [Fact]
         public void TalkingToTheOldManRunsHisMessageWalkAndJump()
         {
             string output;

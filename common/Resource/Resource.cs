@@ -83,6 +83,7 @@ namespace Mellero.Common.Resource
             CELL = Horizontal,
             GRID,
             Nine,
+            Chara,
         }
 
         public enum Shape
@@ -113,6 +114,43 @@ namespace Mellero.Common.Resource
                 texture = SharpKmyGfx.Texture.load(path);
             }
             return texture;
+        }
+
+        [XmlIgnore]
+        public int Width
+        {
+            get { return getTexture().getWidth(); }
+        }
+
+        [XmlIgnore]
+        public int Height
+        {
+            get { return getTexture().getHeight(); }
+        }
+
+        // 1 コマの大きさ: Chara は slice の値がコマのピクセル数、Horizontal と GRID は分割数
+        public int GetDivWidth()
+        {
+            return divide(Width, hsliceParam);
+        }
+
+        public int GetDivHeight()
+        {
+            return divide(Height, vsliceParam);
+        }
+
+        private int divide(int size, int param)
+        {
+            switch (slice)
+            {
+                case Slice.Chara:
+                    return param;
+                case Slice.Horizontal:
+                case Slice.GRID:
+                    return param > 0 ? size / param : size;
+                default:
+                    return size;
+            }
         }
 
         public static Guid GetCommonTextureGuid(CommonTexture kind)
@@ -183,12 +221,28 @@ namespace Mellero.Common.Resource
         {
             public float x;
             public float y;
+            public float z;
         }
 
+        // 百分率
         public class ScaleDef
         {
-            public float x = 1;
-            public float y = 1;
+            public float x = 100;
+            public float y = 100;
+        }
+
+        // 度
+        public class RotateDef
+        {
+            public float angle;
+        }
+
+        // textures の何番目の画像の、どのコマか
+        public class CellDef
+        {
+            public int graphicIndex;
+            public int srcX;
+            public int srcY;
         }
 
         public class ColorDef
@@ -205,8 +259,12 @@ namespace Mellero.Common.Resource
             public PosDef pos;
             public ScaleDef scale;
             public ColorDef color = new ColorDef();
+            public RotateDef rotate = new RotateDef();
+            public CellDef cell;
         }
 
+        [XmlArrayItem("texture")]
+        public List<ResourceRef> textures = new List<ResourceRef>();
         public List<NodeDef> nodes = new List<NodeDef>();
     }
 

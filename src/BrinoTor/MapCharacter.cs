@@ -60,6 +60,7 @@ namespace Mellero.Engine
         internal int restWalkCount;
         internal string motion = "wait";
         internal SgbObject script;
+        internal MapSprite mapSprite;
 
         bool isHero;
         float directionRad;
@@ -79,12 +80,50 @@ namespace Mellero.Engine
         internal void ChangeGraphic(GfxResourceBase graphic, GfxResourceBase subGraphic = null)
         {
             this.graphic = graphic;
+            createSprite();
         }
 
         internal void Reset(bool keepGraphic)
         {
             if (!keepGraphic)
+            {
                 graphic = null;
+                createSprite();
+            }
+        }
+
+        // 見た目がスプライト (セットか 1 枚) なら MapSprite で描く
+        void createSprite()
+        {
+            mapSprite?.finalize();
+            mapSprite = null;
+            if (graphic is NSpriteSet)
+            {
+                // セットの先頭のモーションが立ち
+                mapSprite = new MapSprite(0, (NSpriteSet)graphic, true);
+            }
+            else if (graphic is NSprite)
+            {
+                // 1 枚なら立ちも歩きも同じ絵
+                mapSprite = new MapSprite(0);
+                mapSprite.addMotion("wait", (NSprite)graphic);
+                mapSprite.addMotion("walk", (NSprite)graphic);
+                mapSprite.playMotion(motion);
+            }
+            updateSpritePosition();
+        }
+
+        void updateSpritePosition()
+        {
+            if (mapSprite == null)
+                return;
+            mapSprite.setL2W(SharpKmyMath.Matrix4.translate(pos.X, pos.Y, pos.Z));
+            mapSprite.setScale(scale.X);
+        }
+
+        internal void Draw(SharpKmyGfx.Render scn)
+        {
+            mapSprite?.draw(scn, GameMain.getElapsedTime());
         }
 
         // マスの中心に置き、物理形状を作る
@@ -99,6 +138,7 @@ namespace Mellero.Engine
             rigidbody.disableDeactivate();
             MapCharacterCollisionBuilder.buildPhysicsExceptControl(physics, physicsObject, Common.Util.ToKmyVector(scale), graphic?.physicsId.getResource() as PhysicsSetup);
             updateColliderPositions();
+            updateSpritePosition();
         }
 
         public int cellX { get { return (int)Math.Floor(pos.X); } }
@@ -179,6 +219,7 @@ namespace Mellero.Engine
         internal void playMotion(string name, float blendTime, bool loop, bool force)
         {
             motion = name;
+            mapSprite?.playMotion(name);
         }
 
         internal void UpdateRestWalkCnt(int count)
@@ -216,6 +257,9 @@ namespace Mellero.Engine
 
         internal void Update()
         {
+            // 歩き終えて次の一歩が無ければ立ちに戻す
+            if (moveMacros.Count == 0 && motion == "walk")
+                playMotion("wait", 0.2f, true, false);
             script?.BeforeUpdate();
             foreach (var macro in moveMacros.ToArray())
             {
@@ -224,6 +268,7 @@ namespace Mellero.Engine
                     moveMacros.Remove(macro);
             }
             script?.Update();
+            updateSpritePosition();
         }
     }
 }

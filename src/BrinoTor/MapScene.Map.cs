@@ -28,6 +28,7 @@ namespace Mellero.Engine
 
             hero = new MapCharacter(this, true);
             hero.name = owner.data.party.Players.Count > 0 ? owner.data.party.Players[0].rom.name : "";
+            RefreshHeroMapChr(true);
             hero.setup(mapDrawer.physics, owner.data.x, owner.data.z, map.getTerrainHeight(owner.data.x, owner.data.z));
 
             foreach (var ev in map.getEvents())
@@ -142,6 +143,8 @@ namespace Mellero.Engine
                 y += 32;
             }
             mapDrawer.Draw(SharpKmyGfx.Render.getRenderL(), Common.Util.ToKmyVector(hero.pos));
+            foreach (var chr in getCharacters())
+                chr.Draw(SharpKmyGfx.Render.getRenderL());
             messageWindow.Draw();
         }
     }

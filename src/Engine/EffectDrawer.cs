@@ -10,11 +10,15 @@ namespace Mellero.Engine
     internal class EffectDrawer
     {
         internal List<NSprite.NodeDef> NodeList { get; private set; }
+        // ノードの cell.graphicIndex が指す画像 (見つからないものは null)
+        internal List<Texture> Textures { get; private set; }
         internal bool isEndPlaying;
 
         internal EffectDrawer(NSprite sprite, Catalog catalog)
         {
-            NodeList = sprite.nodes.Count > 0 ? sprite.nodes : new List<NSprite.NodeDef> { new NSprite.NodeDef() };
+            // 見つからないスプライトは何も無いノード 1 つ
+            NodeList = sprite != null && sprite.nodes.Count > 0 ? sprite.nodes : new List<NSprite.NodeDef> { new NSprite.NodeDef() };
+            Textures = sprite == null ? new List<Texture>() : sprite.textures.ConvertAll(t => t.getResource(catalog) as Texture);
         }
 
         internal void initialize()
@@ -30,6 +34,10 @@ namespace Mellero.Engine
         internal void draw(Vector2 position, Action drawContents, int depth)
         {
             drawContents();
+        }
+
+        internal void finalize()
+        {
         }
     }
 }

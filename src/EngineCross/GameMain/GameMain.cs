@@ -26,6 +26,7 @@ namespace Mellero.Engine
 
         internal static GameMain instance;
         internal static bool sIsPlayEngine = true;
+        internal static uint sDefaultDisplayID = 0;
         static float elapsedTime;
 
         internal string gamePath;
