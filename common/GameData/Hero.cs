@@ -27,6 +27,14 @@ namespace Mellero.Common.GameData
             public int speed;
         }
 
+        // what the equipment gives in battle: the attack's element, ailment resistances and the attack effect
+        public class EquipmentEffect
+        {
+            public Guid AttackElement;
+            public Dictionary<Guid, int> AilmentDefense = new Dictionary<Guid, int>();
+            public Guid attackEffect;
+        }
+
         public const int DEFAULT_DEXTERITY = 95;
         public const int DEFAULT_EVASION = 5;
         public const int DEFAULT_CRITICAL = 2;
@@ -71,6 +79,33 @@ namespace Mellero.Common.GameData
 
         [XmlArray("equipments"), XmlArrayItem("guid")]
         public List<Guid> equipmentGuids = new List<Guid>();
+
+        // the attack effect is the weapon's, else the cast's own
+        [XmlIgnore]
+        public EquipmentEffect equipmentEffect
+        {
+            get
+            {
+                var result = new EquipmentEffect();
+                result.attackEffect = rom == null ? Guid.Empty : rom.attackEffect;
+                foreach (var item in equipments)
+                {
+                    if (item == null || item.equipEffect == null)
+                    {
+                        continue;
+                    }
+                    if (item.equipEffect.attackAttribute != Guid.Empty)
+                    {
+                        result.AttackElement = item.equipEffect.attackAttribute;
+                    }
+                    if (item.equipEffect.attackEffect != Guid.Empty)
+                    {
+                        result.attackEffect = item.equipEffect.attackEffect;
+                    }
+                }
+                return result;
+            }
+        }
 
         public Hero()
         {

@@ -29,6 +29,40 @@ namespace Mellero.Common.Resource
     public class Particle : GfxResourceBase
     {
         public bool useEnvEffect;
+        public float prewarm;
+        public ParticleBattleSetting btlSetting = new ParticleBattleSetting();
+    }
+
+    // 戦闘で使うときの出し方: どこからどこへ、どちら向きに、いつまで、効果音
+    public class ParticleBattleSetting
+    {
+        [XmlType("ParticleGenerateType")]
+        public enum GenerateType
+        {
+            ONE,
+            ALL,
+        }
+
+        [XmlType("ParticleTargetType")]
+        public enum TargetType
+        {
+            ORIGIN,
+            TARGET,
+            TARGET_ORIGIN,
+            ORIGIN_TARGET,
+        }
+
+        public GenerateType genType = GenerateType.ONE;
+        public TargetType direction = TargetType.ORIGIN_TARGET;
+        public TargetType start = TargetType.TARGET;
+        public TargetType end = TargetType.TARGET;
+        public float time;
+        public Guid se;
+        public float soundTiming;
+    }
+
+    public class Se : GfxResourceBase
+    {
     }
 
     public class PhysicsSetup : GfxResourceBase

@@ -31,6 +31,7 @@ namespace Mellero.Common.Rom
                 Jump,
                 Camera,
                 Variable,
+                Battle,
             }
 
             [XmlAttribute]

@@ -81,6 +81,8 @@ namespace Mellero.Common.Rom
             public int evasion;
             public int critical;
             public Guid attackAttribute;
+            // 戦闘で攻撃したときのエフェクト (Particle)
+            public Guid attackEffect;
         }
 
         public ItemKind kind = ItemKind.Normal;

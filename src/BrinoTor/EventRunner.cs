@@ -58,7 +58,7 @@ namespace Mellero.Engine
         {
             while (current != null)
             {
-                if (owner.messageWindow.isVisible() || (waitingMacro != null && !waitingMacro.isCompleted) || owner.isCameraPlaying())
+                if (owner.messageWindow.isVisible() || (waitingMacro != null && !waitingMacro.isCompleted) || owner.isCameraPlaying() || owner.isBattle)
                     return;
                 waitingMacro = null;
                 if (landing != null)
@@ -111,6 +111,9 @@ namespace Mellero.Engine
                     break;
                 case Event.Command.CommandType.Variable:
                     owner.owner.data.system.SetVariable(cmd.guId, cmd.value);
+                    break;
+                case Event.Command.CommandType.Battle:
+                    owner.StartBattle(cmd.guId, current);
                     break;
             }
         }

@@ -60,6 +60,7 @@ namespace Mellero.Engine
         internal int restWalkCount;
         internal string motion = "wait";
         internal SgbObject script;
+        internal MapCharacterBattleStatus battleStatus;
 
         bool isHero;
         float directionRad;

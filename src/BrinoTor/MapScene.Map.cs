@@ -81,7 +81,8 @@ namespace Mellero.Engine
         {
             bool messageShown = messageWindow.isVisible();
             messageWindow.Update();
-            if (!messageShown && !eventRunner.isRunning() && !hero.isMoving())
+            UpdateBattle();
+            if (!messageShown && !isBattle && !eventRunner.isRunning() && !hero.isMoving())
                 UpdateHeroInput();
 
             mapDrawer.Update();
@@ -143,6 +144,7 @@ namespace Mellero.Engine
             }
             mapDrawer.Draw(SharpKmyGfx.Render.getRenderL(), Common.Util.ToKmyVector(hero.pos));
             messageWindow.Draw();
+            DrawBattle();
         }
     }
 }

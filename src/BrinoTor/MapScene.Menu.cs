@@ -35,7 +35,7 @@ namespace Mellero.Engine
                 menuWindow.Update();
                 return true;
             }
-            if (!controlLocked && !eventRunner.isRunning() && !messageWindow.isVisible() && Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.MENU, Input.GameState.WALK))
+            if (!controlLocked && !isBattle && !eventRunner.isRunning() && !messageWindow.isVisible() && Input.KeyTest(Input.StateType.TRIGGER, Input.KeyStates.MENU, Input.GameState.WALK))
             {
                 menuWindow.Show();
                 return true;

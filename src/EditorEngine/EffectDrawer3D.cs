@@ -1,6 +1,6 @@
 using Microsoft.Xna.Framework;
 using SharpKmyGfx;
-using SharpKmyMath;
+using SharpKmyMath; using Vector3 = SharpKmyMath.Vector3;
 using System;
 using System.Collections.Generic;
 using Mellero.Common.Resource;

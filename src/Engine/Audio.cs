@@ -11,6 +11,11 @@ namespace Mellero.Engine
             return -1;
         }
 
+        public static int LoadSound(Mellero.Common.Resource.Se se, bool loop)
+        {
+            return LoadSound(se?.path, loop);
+        }
+
         public static void PlaySound(int soundId, float pan = 0f, float volume = 1f, float tempo = 1f)
         {
         }

@@ -1,6 +1,6 @@
 using System;
 using SharpKmyMath;
-using Mellero.Common;
+using Mellero.Common; using Rom = Mellero.Common.Rom; using GameData = Mellero.Common.GameData;
 using Mellero.Common.Resource;
 
 namespace Mellero.Engine
