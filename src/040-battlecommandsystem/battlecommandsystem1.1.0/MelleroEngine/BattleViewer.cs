@@ -72,7 +72,7 @@ namespace Mellero.Engine
     }
 
     // 戦闘の結果: 手に入れた経験値、お金、アイテム (dropItemCountTable は結果が出るまで null)
-    public class ResultViewer
+    internal class ResultViewer
     {
         internal Dictionary<NItem, int> dropItemCountTable;
         internal Dictionary<NItem, Texture> itemIconTable;
