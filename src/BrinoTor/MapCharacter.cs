@@ -52,6 +52,7 @@ namespace Mellero.Engine
         internal SharpKmyPhysics.PhysicsBase physics;
         internal SharpKmyPhysics.PhysicsObject physicsObject;
         internal CollisionStatus collisionStatus = new CollisionStatus();
+        internal MapCharacterBattleStatus battleStatus;
         internal List<MapCharacterMoveMacro> moveMacros = new List<MapCharacterMoveMacro>();
         internal DirectionMethods dirMethod = DirectionMethods.NORMAL;
         internal float mMoveStep = 0.1f;
@@ -60,7 +61,6 @@ namespace Mellero.Engine
         internal int restWalkCount;
         internal string motion = "wait";
         internal SgbObject script;
-        internal MapCharacterBattleStatus battleStatus;
 
         bool isHero;
         float directionRad;
