@@ -64,7 +64,7 @@ namespace Mellero.Engine
         {
             while (current != null)
             {
-                if (owner.messageWindow.isVisible() || (waitingMacro != null && !waitingMacro.isCompleted) || owner.isCameraPlaying())
+                if (owner.messageWindow.isVisible() || (waitingMacro != null && !waitingMacro.isCompleted) || owner.isCameraPlaying() || owner.isBattle)
                     return;
                 waitingMacro = null;
                 if (landing != null)
@@ -117,6 +117,9 @@ namespace Mellero.Engine
                     break;
                 case Event.Command.CommandType.Variable:
                     owner.owner.data.system.SetVariable(cmd.guId, cmd.value);
+                    break;
+                case Event.Command.CommandType.Battle:
+                    owner.StartBattle(cmd.guId, current);
                     break;
             }
         }

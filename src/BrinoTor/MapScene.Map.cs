@@ -82,7 +82,8 @@ namespace Mellero.Engine
         {
             bool messageShown = messageWindow.isVisible();
             messageWindow.Update();
-            if (!messageShown && !eventRunner.isRunning() && !hero.isMoving())
+            UpdateBattle();
+            if (!messageShown && !isBattle && !eventRunner.isRunning() && !hero.isMoving())
                 UpdateHeroInput();
 
             mapDrawer.Update();
@@ -146,6 +147,7 @@ namespace Mellero.Engine
             foreach (var chr in getCharacters())
                 chr.Draw(SharpKmyGfx.Render.getRenderL());
             messageWindow.Draw();
+            DrawBattle();
         }
     }
 }
