@@ -74,5 +74,24 @@ namespace Mellero.Tests
 
             Assert.IsType<TitleScene>(game.scene);
         }
+
+        [Fact]
+        public void TheFrameLoopAppliesTheGameSpeedInDebugBuilds()
+        {
+            string output;
+            float elapsed = 0;
+            Action doubleSpeed = () =>
+            {
+                var changer = typeof(GameMain).GetField("gameSpeedChanger", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameMain.instance);
+                changer?.GetType().GetMethod("ChangeGameSpeed").Invoke(changer, new object[] { 2f });
+            };
+            Play(new ScriptedInput("Z", doubleSpeed, "wait 1", (Action)(() => elapsed = GameMain.getElapsedTime())), out output);
+
+#if DEBUG
+            Assert.Equal(2f / 60f, elapsed, 5);
+#else
+            Assert.Equal(1f / 60f, elapsed, 5);
+#endif
+        }
     }
 }
