@@ -76,12 +76,7 @@ namespace Mellero.Tests
         // 見本のゲームを新しく始め、戦闘中 (スライム1匹、パーティ3人) として RenderContainer の中のパネルを1フレーム描く
         static string DrawInBattle(int containerIndex, Action<BattleSequenceManager> change, params MenuSettings.MenuItem[] panels)
         {
-            var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(gamePath);
-            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
-                File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
-            var game = new GameMain(gamePath);
-            game.StartNewGame();
+            var game = PlayerStartTests.NewGame();
             var battle = new BattleSequenceManager(game, game.catalog);
             foreach (var hero in game.data.party.Players)
                 battle.playerData.Add(new BattlePlayerData { player = hero, Name = hero.rom.name, HitPoint = hero.hitpoint, MaxHitPointBase = hero.maxHitpoint });
@@ -89,26 +84,7 @@ namespace Mellero.Tests
             battle.enemyData.Add(new BattleEnemyData { monster = slime, Name = slime.name, HitPoint = slime.HP, MaxHitPointBase = slime.HP });
             change(battle);
             game.mapScene = new MapScene { battleSequenceManager = battle, isBattle = true };
-
-            var container = new MenuSettings.MenuItem { layoutObjectType = MenuSettings.MenuItem.LayoutObjectType.RenderContainer, containerIndex = containerIndex };
-            container.subItems.AddRange(panels);
-            var settings = new MenuSettings();
-            settings.items.Add(container);
-
-            var writer = new StringWriter();
-            SharpKmy.Entry.setInput(new StringReader(""));
-            SharpKmy.Entry.setOutput(writer);
-            var layout = new LayoutDrawer(game, game.catalog, settings, false);
-            layout.Show();
-            layout.Update();
-            layout.Draw();
-            SharpKmy.Entry.endFrame();
-            return writer.ToString().Replace("\r", "");
-        }
-
-        static MenuSettings.MenuItem Text(string text)
-        {
-            return new MenuSettings.MenuItem { text = text, size = new Microsoft.Xna.Framework.Vector2(400, 40) };
+            return TextTagTests.DrawPanels(game, containerIndex, panels);
         }
 
         static MenuSettings.MenuItem Bar(string variable)
@@ -119,8 +95,8 @@ namespace Mellero.Tests
         [Fact]
         public void EnemyTagsPastTheLastEnemyShowNoValue()
         {
-            Assert.Equal("[Green Slime] HP 40/40 Lv 2\n----\n", DrawInBattle(0, b => { }, Text(@"[\enemyname] HP \enemystatus[2]/\enemystatus[1] Lv \enemystatus[0]")));
-            Assert.Equal("[] HP / Lv \n----\n", DrawInBattle(1, b => { }, Text(@"[\enemyname] HP \enemystatus[2]/\enemystatus[1] Lv \enemystatus[0]")));
+            Assert.Equal("[Green Slime] HP 40/40 Lv 2\n----\n", DrawInBattle(0, b => { }, TextTagTests.Panel(@"[\enemyname] HP \enemystatus[2]/\enemystatus[1] Lv \enemystatus[0]")));
+            Assert.Equal("[] HP / Lv \n----\n", DrawInBattle(1, b => { }, TextTagTests.Panel(@"[\enemyname] HP \enemystatus[2]/\enemystatus[1] Lv \enemystatus[0]")));
         }
 
         [Fact]

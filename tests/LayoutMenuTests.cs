@@ -10,12 +10,7 @@ namespace Mellero.Tests
         // 見本のゲームを新しく始め，マップシーンの上でレイアウトメニューを開いて keys で動かす
         static LayoutMenuController Run(string keys, out GameMain game, out string output, Action<GameMain> prepare = null)
         {
-            var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(gamePath);
-            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
-                File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
-            game = new GameMain(gamePath);
-            game.StartNewGame();
+            game = PlayerStartTests.NewGame();
             prepare?.Invoke(game);
             var menu = new LayoutMenuController { Parent = new MapScene { owner = game } };
             menu.Initialize();

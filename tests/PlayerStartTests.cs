@@ -35,12 +35,27 @@ namespace Mellero.Tests
             }
         }
 
-        internal static GameMain Play(TextReader keys, out string output, Action<string> prepare = null)
+        // 見本のゲームを一時フォルダに写す
+        internal static string CopyGame()
         {
             var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(gamePath);
             foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
                 File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
+            return gamePath;
+        }
+
+        // 写した見本のゲームを新しく始めた GameMain (フレームは回さない)
+        internal static GameMain NewGame()
+        {
+            var game = new GameMain(CopyGame());
+            game.StartNewGame();
+            return game;
+        }
+
+        internal static GameMain Play(TextReader keys, out string output, Action<string> prepare = null)
+        {
+            var gamePath = CopyGame();
             prepare?.Invoke(gamePath);
             var writer = new StringWriter();
             SharpKmy.Entry.setInput(keys);

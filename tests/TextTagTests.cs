@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Mellero.Common.Rom;
 using Mellero.Engine;
 using Xunit;
@@ -8,7 +9,7 @@ namespace Mellero.Tests
 {
     public class TextTagTests
     {
-        static MenuSettings.MenuItem Panel(string text)
+        internal static MenuSettings.MenuItem Panel(string text)
         {
             return new MenuSettings.MenuItem { text = text, size = new Microsoft.Xna.Framework.Vector2(400, 40) };
         }
@@ -16,17 +17,16 @@ namespace Mellero.Tests
         // 見本のゲームで新しく始めたデータに対し、RenderContainer の中のパネルが描くテキスト（1 フレーム分）
         static string Draw(int containerIndex, params string[] texts)
         {
-            var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(gamePath);
-            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
-                File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
-            var game = new GameMain(gamePath);
-            game.StartNewGame();
+            var game = PlayerStartTests.NewGame();
             game.data.party.Players[0].hitpoint = 64;
+            return DrawPanels(game, containerIndex, texts.Select(Panel).ToArray());
+        }
 
+        // RenderContainer の中のパネルを1フレーム描いたテキスト
+        internal static string DrawPanels(GameMain game, int containerIndex, params MenuSettings.MenuItem[] panels)
+        {
             var container = new MenuSettings.MenuItem { layoutObjectType = MenuSettings.MenuItem.LayoutObjectType.RenderContainer, containerIndex = containerIndex };
-            foreach (var text in texts)
-                container.subItems.Add(Panel(text));
+            container.subItems.AddRange(panels);
             var settings = new MenuSettings();
             settings.items.Add(container);
 

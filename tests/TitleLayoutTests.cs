@@ -12,26 +12,19 @@ namespace Mellero.Tests
         // 見本のゲームを写し、slots の番号にセーブを作ってから keys で走らせる（セーブは 2 番目のマップ、先頭の HP 77、BGM 40）
         static GameMain PlayWithSaves(string keys, out string output, params int[] slots)
         {
-            var gamePath = Path.Combine(Path.GetTempPath(), "mellero-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(gamePath);
-            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "game")))
-                File.Copy(file, Path.Combine(gamePath, Path.GetFileName(file)));
-            var catalog = Catalog.load(gamePath);
-            GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
-            foreach (var slot in slots)
+            return PlayerStartTests.Play(keys, out output, gamePath =>
             {
-                var data = GameDataManager.CreateNew(catalog);
-                data.currentMap = new Guid("00000000-0000-0000-0000-000000000102");
-                data.party.Players[0].hitpoint = 77;
-                data.system.bgmVolume = 40;
-                GameDataManager.Save(data, slot);
-            }
-            var writer = new StringWriter();
-            SharpKmy.Entry.setInput(new StringReader(keys));
-            SharpKmy.Entry.setOutput(writer);
-            Assert.Equal(0, Mellero.Player.Program.Main(new[] { gamePath }));
-            output = writer.ToString();
-            return GameMain.instance;
+                var catalog = Catalog.load(gamePath);
+                GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
+                foreach (var slot in slots)
+                {
+                    var data = GameDataManager.CreateNew(catalog);
+                    data.currentMap = new Guid("00000000-0000-0000-0000-000000000102");
+                    data.party.Players[0].hitpoint = 77;
+                    data.system.bgmVolume = 40;
+                    GameDataManager.Save(data, slot);
+                }
+            });
         }
 
         [Fact]
