@@ -10,7 +10,6 @@ namespace Mellero.Engine
 
         internal MenuControllerBase menuWindow;
         bool controlLocked;
-        bool eventsExcluded;
         string toastText;
         int toastFrames;
 
@@ -65,9 +64,9 @@ namespace Mellero.Engine
             controlLocked = false;
         }
 
+        // メニューが開いている間はマップを更新しない (UpdateMenu) ので、イベントはそれで止まっている
         internal void ExclusionAllEvents(MapCharacter except = null, bool exclusion = true)
         {
-            eventsExcluded = exclusion;
         }
 
         internal void ShowToast(string text)

@@ -1,10 +1,8 @@
 namespace Mellero.Engine
 {
-    // 音の窓口: この環境には音の装置がないので、音量だけを保つ
+    // 音の窓口: この環境には音の装置がないので何も鳴らさない (音量の設定はシステムデータが持つ)
     public static class Audio
     {
-        public static float bgmMasterVolume = 1f;
-        public static float seMasterVolume = 1f;
 
         public static int LoadSound(string path, bool loop)
         {
@@ -22,8 +20,6 @@ namespace Mellero.Engine
 
         public static void setMasterVolume(float bgm, float se)
         {
-            bgmMasterVolume = bgm;
-            seMasterVolume = se;
         }
     }
 }
