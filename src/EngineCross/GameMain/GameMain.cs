@@ -80,10 +80,7 @@ namespace Mellero.Engine
             {
                 elapsedTime = SharpKmy.Entry.getElapsedTime();
                 gameSpeedChanger.Update();
-                if (data != null)
-                {
-                    data.system.playTime += elapsedTime;
-                }
+                data.system.playTime += elapsedTime;
                 Input.Update();
                 if (reservedScene != null)
                 {
