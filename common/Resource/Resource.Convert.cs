@@ -124,9 +124,14 @@ namespace Mellero.Common.Resource
             set.guId = face.guId;
             set.name = face.name;
             set.path = face.path;
+            var tex = new Texture();
+            tex.guId = Guid.NewGuid();
+            tex.name = face.name;
+            tex.path = face.path;
+            Catalog.sInstance?.addItem(tex);
             var item = new Item();
             item.name = face.name;
-            item.texture.setGuid(face.guId);
+            item.texture.setResource(tex);
             set.items.Add(item);
             Catalog.sInstance?.addItem(set);
             return set;
