@@ -72,6 +72,15 @@ namespace Mellero.Common
                 {
                     flush();
                     var prev = words.Count == 0 ? null : words[words.Count - 1];
+                    if (c == '-' && (prev == "*" || prev == "/" || prev == "%"))
+                    {
+                        // a sign after *, /: apply (0 - 1) with the same operator; the sign of a divisor does not change a remainder
+                        if (prev != "%")
+                        {
+                            words.AddRange(new[] { "(", "0", "-", "1", ")", prev });
+                        }
+                        continue;
+                    }
                     if (c == '-' && (prev == null || isOperator(prev) || prev == "(" || prev == ","))
                     {
                         // a sign: subtract from 0
