@@ -1141,7 +1141,7 @@ namespace Mellero.Engine
 
                 if (map.tpCamera != null)
                 {
-                    if (!Camera.createNewCamera(catalog, categoryFolder, Camera.NAME_MAP, "#cam_map", Camera.NodeType.Camera, Camera.CameraType.Normal, mapGuId, ref camera))
+                    if (!Camera.createNewCamera(catalog, categoryFolder, Camera.NAME_MAP, "#cam_map", Camera.NodeType.Camera, Camera.CameraType.Normal, map.guId, ref camera))
                     {
                         var cam = map.tpCamera;
                         cam.offset.X = cam.offset.Y = cam.offset.Z = 0;
