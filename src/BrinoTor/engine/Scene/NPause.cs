@@ -319,7 +319,9 @@ namespace Mellero.Engine
                         float divider = stack.Pop();
                         try
                         {
-                            stack.Push(stack.Pop() / divider);
+                            float dividend = stack.Pop();
+                            if (divider == 0) throw new DivideByZeroException();
+                            stack.Push(dividend / divider);
                         }
                         catch (DivideByZeroException ex)
                         {
@@ -332,7 +334,9 @@ namespace Mellero.Engine
                         float remainder = stack.Pop();
                         try
                         {
-                            stack.Push(stack.Pop() % remainder);
+                            float modDividend = stack.Pop();
+                            if (remainder == 0) throw new DivideByZeroException();
+                            stack.Push(modDividend % remainder);
                         }
                         catch (DivideByZeroException ex)
                         {
