@@ -369,14 +369,14 @@ namespace Mellero.Engine
 			// プレーイング置換
 			if (Regex.IsMatch(convText, @"\\time", RegexOptions.IgnoreCase))
 			{
-				string playTime = gameMain?.data.system.GetPlayTime();
+				string playTime = gameMain?.data.system.GetPlayTime() ?? "";
 				convText = Regex.Replace(convText, @"\\time", playTime, RegexOptions.IgnoreCase);
 			}
 
 			// 所持金置換
 			if (Regex.IsMatch(convText, @"\\money", RegexOptions.IgnoreCase))
 			{
-				string money = gameMain?.data.party.GetMoney().ToString();
+				string money = gameMain?.data.party.GetMoney().ToString() ?? "";
 				convText = Regex.Replace(convText, @"\\money", money, RegexOptions.IgnoreCase);
 			}
 
