@@ -199,7 +199,7 @@ namespace Mellero.Engine
 					return true;
 				}
 			}
-			return false;
+			return inResult.ItemIconThumbnail != null;
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace Mellero.Engine
 					return true;
 				}
 			}
-			return false;
+			return inResult.EquipmentItemIconThumbnail != null;
 		}
 
 		/// <summary>
@@ -252,7 +252,7 @@ namespace Mellero.Engine
 					return true;
 				}
 			}
-			return false;
+			return inResult.ConditionIconThumbnail != null;
 		}
 
 		/// <summary>
