@@ -217,7 +217,7 @@ namespace Mellero.Engine {
 						}
 					}
 				} else {
-					retStr = Regex.Replace(retStr, @"\\partycondition", "", RegexOptions.IgnoreCase);
+					retStr = Regex.Replace(retStr, @"\\savepartycondition", "", RegexOptions.IgnoreCase);
 				}
 			}
 
@@ -493,7 +493,7 @@ namespace Mellero.Engine {
 					var t = gameMain.data.party.getHeroName(players[index].rom.guId);
 					retStr = Regex.Replace(retStr, @"\\partyname\[[0-9]+\]", t, RegexOptions.IgnoreCase);
 				} else {
-					retStr = Regex.Replace(retStr, @"\\partyname", "", RegexOptions.IgnoreCase);
+					retStr = Regex.Replace(retStr, @"\\partyname\[[0-9]+\]", "", RegexOptions.IgnoreCase);
 				}
 			}
 			if (Regex.IsMatch(retStr, @"\\partyname", RegexOptions.IgnoreCase)) {
@@ -583,7 +583,7 @@ namespace Mellero.Engine {
 						retStr = Regex.Replace(retStr, target, t[j].ToString(), RegexOptions.IgnoreCase);
 					}
 				} else {
-					retStr = Regex.Replace(retStr, @"\\partystatus\[[0-9]+\]", "", RegexOptions.IgnoreCase);
+					retStr = Regex.Replace(retStr, @"\\partystatus\[[0-9]+\]\[[0-9]+\]", "", RegexOptions.IgnoreCase);
 				}
 			}
 			if (Regex.IsMatch(retStr, @"\\partystatus\[[0-9]+\]", RegexOptions.IgnoreCase)) {
@@ -1914,7 +1914,7 @@ namespace Mellero.Engine {
 					var t = gameMain.data.party.getHeroName(reserveList[index].rom.guId);
 					retStr = Regex.Replace(retStr, @"\\reservename\[[0-9]+\]", t, RegexOptions.IgnoreCase);
 				} else {
-					retStr = Regex.Replace(retStr, @"\\reservename", "", RegexOptions.IgnoreCase);
+					retStr = Regex.Replace(retStr, @"\\reservename\[[0-9]+\]", "", RegexOptions.IgnoreCase);
 				}
 			}
 			if (Regex.IsMatch(retStr, @"\\reservename", RegexOptions.IgnoreCase)) {
@@ -1999,7 +1999,7 @@ namespace Mellero.Engine {
 						retStr = Regex.Replace(retStr, target, t[j].ToString(), RegexOptions.IgnoreCase);
 					}
 				} else {
-					retStr = Regex.Replace(retStr, @"\\reservestatus\[[0-9]+\]", "", RegexOptions.IgnoreCase);
+					retStr = Regex.Replace(retStr, @"\\reservestatus\[[0-9]+\]\[[0-9]+\]", "", RegexOptions.IgnoreCase);
 				}
 			}
 			if (Regex.IsMatch(retStr, @"\\reservestatus\[[0-9]+\]", RegexOptions.IgnoreCase)) {
