@@ -447,7 +447,7 @@ namespace Mellero.Engine
         /// <returns>当該子が親に含まれているかどうか</returns>
         internal bool RemoveChild(AbstractRenderObject child)
         {
-            if (Children.Contains(child))
+            if (!Children.Contains(child))
             {
                 return false;
             }
@@ -461,7 +461,7 @@ namespace Mellero.Engine
 
         internal void ClearChildren()
         {
-            foreach (AbstractRenderObject child in Children)
+            foreach (AbstractRenderObject child in Children.ToList())
             {
                 child.RemoveFromParent();
             }
