@@ -29,6 +29,7 @@ namespace Mellero.Engine
             set
             {
                 sentence = value;
+                statusDigestDataList.Clear();
                 CreateMemberData(); // 文章の影響もあるので作り直す
             }
         }
@@ -515,7 +516,7 @@ namespace Mellero.Engine
                     {
                         if (chipImageData.ChipImageId == null)
                         {
-                            return;
+                            continue;
                         }
 
                         Graphics.DrawChipImageWithScale(chipImageData, pos);
