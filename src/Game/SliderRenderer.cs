@@ -279,7 +279,8 @@ namespace Mellero.Engine
                 {
                     sliderWindow.Draw(center, size, colorFadeInOut);
                 }
-                Graphics.DrawImage(sliderTexture, centerRect, rectRect, 0, colorFadeInOut, 1); // スライダー値を表示
+                else
+                    Graphics.DrawImage(sliderTexture, centerRect, rectRect, 0, colorFadeInOut, 1); // スライダー値を表示
             }
             else if (backgroundTexture != null && thumbTexture != null)
             {
