@@ -219,6 +219,7 @@ namespace Mellero.Engine
 
                         //左にスライド
                         this.Value--;
+                        this.SpecialTextRenderer.ChangeText(this.texts[this.Value]);
 
                         if (parentMenuSubContainer != null)
                         {
@@ -235,6 +236,7 @@ namespace Mellero.Engine
 
                         //右にスライド
                         this.Value++;
+                        this.SpecialTextRenderer.ChangeText(this.texts[this.Value]);
 
                         if (parentMenuSubContainer != null)
                         {
@@ -276,7 +278,7 @@ namespace Mellero.Engine
             {
                 Vector2 tmpSize = new Vector2(Graphics.GetImageWidth(this.leftTexture) * scale.X, Graphics.GetImageWidth(this.leftTexture) * scale.Y);
                 var destRect = new Rectangle((int)(pos.X), (int)(pos.Y), (int)tmpSize.X, (int)tmpSize.Y);
-                var srcRect = new Rectangle(0, 0, (int)tmpSize.X, (int)tmpSize.Y);
+                var srcRect = new Rectangle(0, 0, Graphics.GetImageWidth(this.leftTexture), Graphics.GetImageWidth(this.leftTexture));
                 Graphics.DrawImage(this.leftTexture, destRect, srcRect, 0, tmpFontColor, 1);
             }
             //右ボタン表示
@@ -284,7 +286,7 @@ namespace Mellero.Engine
             {
                 Vector2 tmpSize = new Vector2(Graphics.GetImageWidth(this.rightTexture) * scale.X, Graphics.GetImageWidth(this.rightTexture) * scale.Y);
                 var destRect = new Rectangle((int)(pos.X + size.X - tmpSize.X), (int)(pos.Y), (int)tmpSize.X, (int)tmpSize.Y);
-                var srcRect = new Rectangle(0, 0, (int)tmpSize.X, (int)tmpSize.Y);
+                var srcRect = new Rectangle(0, 0, Graphics.GetImageWidth(this.rightTexture), Graphics.GetImageWidth(this.rightTexture));
                 Graphics.DrawImage(this.rightTexture, destRect, srcRect, 0, tmpFontColor, 1);
             }
 
