@@ -43,12 +43,12 @@ namespace Mellero.Engine
             }
             if (System.Text.RegularExpressions.Regex.IsMatch(resultText, @"\\time", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                string playTimeText = gameMain?.data.system.GetPlayTime();
+                string playTimeText = gameMain?.data.system.GetPlayTime() ?? string.Empty;
                 resultText = System.Text.RegularExpressions.Regex.Replace(resultText, @"\\time", playTimeText, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             }
             if (System.Text.RegularExpressions.Regex.IsMatch(resultText, @"\\money", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                string moneyText = gameMain?.data.party.GetMoney().ToString();
+                string moneyText = gameMain?.data.party.GetMoney().ToString() ?? string.Empty;
                 resultText = System.Text.RegularExpressions.Regex.Replace(resultText, @"\\money", moneyText, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             }
             if (System.Text.RegularExpressions.Regex.IsMatch(resultText, @"\\savemap", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
@@ -2241,13 +2241,13 @@ namespace Mellero.Engine
             }
             if (System.Text.RegularExpressions.Regex.IsMatch(resultText, @"\\time", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                string playTimeText = gameMain?.data.system.GetPlayTime();
+                string playTimeText = gameMain?.data.system.GetPlayTime() ?? string.Empty;
                 resultText = System.Text.RegularExpressions.Regex.Replace(resultText, @"\\time", playTimeText, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 return renderContent;
             }
             if (System.Text.RegularExpressions.Regex.IsMatch(resultText, @"\\money", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             {
-                string moneyText = gameMain?.data.party.GetMoney().ToString();
+                string moneyText = gameMain?.data.party.GetMoney().ToString() ?? string.Empty;
                 resultText = System.Text.RegularExpressions.Regex.Replace(resultText, @"\\money", moneyText, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 return renderContent;
             }
