@@ -82,22 +82,22 @@ namespace Mellero.Engine
             main.Initialize(mainRes, WindowParameters.MenuWindowParameter.PositionX, WindowParameters.MenuWindowParameter.PositionY, WindowParameters.MenuWindowParameter.Width, WindowParameters.MenuWindowParameter.Height);
 
             itemList = new ItemList();
-            itemList.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
+            itemList.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionY, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
 
             firstDigest = new StatusDigest();
-            firstDigest.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
+            firstDigest.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionY, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
 
             secondDigest = new StatusDigest();
-            secondDigest.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
+            secondDigest.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionY, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
 
             skillList = new SkillList();
-            skillList.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
+            skillList.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionY, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
 
             equip = new EquipWindow();
-            equip.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
+            equip.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionY, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
 
             var equipItemList = new EquipItemList();
-            equipItemList.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
+            equipItemList.Initialize(Res, WindowParameters.FirstWindowParameter.PositionX, WindowParameters.FirstWindowParameter.PositionY, WindowParameters.FirstWindowParameter.Width, WindowParameters.FirstWindowParameter.Height);
 
             var saveFileList = new SaveFileList();
             saveFileList.Initialize(Res, WindowParameters.SaveWindowParameter.PositionX, WindowParameters.SaveWindowParameter.PositionY, WindowParameters.SaveWindowParameter.Width, WindowParameters.SaveWindowParameter.Height);
@@ -812,7 +812,6 @@ namespace Mellero.Engine
             foreach (var gui in layouts[layout])
             {
                 gui.Show();
-                return;
             }
         }
         internal void Hide(MenuSettings layout)
@@ -820,7 +819,6 @@ namespace Mellero.Engine
             foreach (var gui in layouts[layout])
             {
                 gui.Hide();
-                return;
             }
         }
 
@@ -829,7 +827,6 @@ namespace Mellero.Engine
             foreach (var gui in layouts[layout])
             {
                 gui.Restart();
-                return;
             }
         }
 
