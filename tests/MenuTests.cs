@@ -207,6 +207,17 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void APoisonedMemberDoesNotHideTheRowsOfThePartyWindow()
+        {
+            var poison = new Guid("00000000-0000-0000-0000-000000000601");
+            string output;
+            Menu(() => Party.Players[0].conditionInfoDic[poison] = new Common.GameData.Hero.ConditionInfo { condition = poison }, Down(3) + " Z", out output);
+
+            Assert.Contains("Ailments: Poison", output);
+            Assert.Contains("Borg", output);
+        }
+
+        [Fact]
         public void BestiaryListsTheMonstersMet()
         {
             string output;

@@ -500,7 +500,7 @@ namespace Mellero.Engine
                     foreach (DrawingChipImageParameter chipImageData in drawingData.ChipImageData)
                     {
                         if (chipImageData.ChipImageId == null)
-                            return;
+                            continue;
                         Graphics.DrawChipImageWithScale(chipImageData, drawOffset);
                     }
                     foreach (DrawingFillRectParamter fillRectData in drawingData.FillRectData)
