@@ -375,7 +375,7 @@ namespace Mellero.Engine
                 SharpKmyMath.Vector2 touchPosition = Touch.GetTouchPosition(0);
                 while (selectableMenuSubContainer != null)
                 {
-                    if (selectableMenuSubContainer.Enable && selectableMenuSubContainer.IsTouching(touchPosition))
+                    if (selectableMenuSubContainer.Enable && IsUsable(selectableMenuSubContainer) && selectableMenuSubContainer.IsTouching(touchPosition))
                     {
                         if (SelectingSubContainer == selectableMenuSubContainer)
                         {
@@ -579,7 +579,7 @@ namespace Mellero.Engine
 
             foreach (AbstractRenderObject child in Children)
             {
-                var value = child.GetSliderMaximumValueWithChildern(index);
+                var value = child.GetSliderValueWithChildern(index);
                 if (value >= 1)
                 {
                     return value;
@@ -854,13 +854,19 @@ namespace Mellero.Engine
                 SelectingSubContainer = TailSubContainer;
             else
                 SelectingSubContainer = SelectingSubContainer.Previous as MenuSubContainer;
-            while (!IsUsable(selectingSubContainer) || !selectingSubContainer.Enable)
+            bool cycled = false;
+            while (!IsUsable(selectingSubContainer) || (!cycled && !selectingSubContainer.Enable))
             {
                 SelectingSubContainer.Selected = false;
                 if (SelectingSubContainer.Previous == null)
                     SelectingSubContainer = TailSubContainer;
                 else
                     SelectingSubContainer = SelectingSubContainer.Previous as MenuSubContainer;
+                if (check == selectingSubContainer)
+                {
+                    if (cycled) return false;
+                    cycled = true;
+                }
             }
             if (check == selectingSubContainer) return false;
             return true;
