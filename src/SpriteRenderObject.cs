@@ -41,6 +41,7 @@ namespace Mellero.Engine
         {
             animationState = AnimationState.End;
             this.offset = offset;
+            if (menuItem != null) origin = menuItem.origin;
             Vector2 originOffset = CalculateOriginOffset();
 
             defaultPosition = Position;
