@@ -44,11 +44,14 @@ namespace Mellero.Engine
             Party tmpBeforePartyPl = this.gameMain.data.party;
             var beforePartyInfo = this.gameMain.mapScene?.menuWindow?.Res?.partyChars;
             var savePlayerInfo = this.gameMain.mapScene?.menuWindow?.RefreshPartyChr(savedata.party, this.gameMain.mapScene?.menuWindow?.Res.partyChars);
-            this.gameMain.mapScene.menuWindow.Res.partyChars = this.gameMain.mapScene?.menuWindow?.RefreshPartyChr(tmpBeforePartyPl, beforePartyInfo);
+            if (null != this.gameMain.mapScene?.menuWindow?.Res)
+            {
+                this.gameMain.mapScene.menuWindow.Res.partyChars = this.gameMain.mapScene?.menuWindow?.RefreshPartyChr(tmpBeforePartyPl, beforePartyInfo);
+            }
             Hero hero = this.gameMain.data.party.Trainer;
             if (null == hero)
             {
-                inResult.PartyImageId = savePlayerInfo[0].image;
+                inResult.PartyImageId = savePlayerInfo?[0].image;
             }
             else
             {
@@ -62,7 +65,7 @@ namespace Mellero.Engine
             {
                 if (null == hero)
                 {
-                    inResult.PartyThumbnail = Thumbnail.create(savePlayerInfo[0].graphic, false);
+                    inResult.PartyThumbnail = Thumbnail.create(savePlayerInfo?[0].graphic, false);
                 }
                 else
                 {
@@ -166,7 +169,7 @@ namespace Mellero.Engine
                 }
             }
 
-            return false;
+            return (null != inResult.ItemIconThumbnail);
         }
 
         protected bool SetEquipmentItemIconThumbnail(RenderContent inResult, NItem inEquipment)
@@ -188,7 +191,7 @@ namespace Mellero.Engine
                 }
             }
 
-            return false;
+            return (null != inResult.EquipmentItemIconThumbnail);
         }
 
         protected bool SetConditionIconThumbnail(RenderContent inResult, Condition inCondition)
@@ -210,7 +213,7 @@ namespace Mellero.Engine
                 }
             }
 
-            return false;
+            return (null != inResult.ConditionIconThumbnail);
         }
 
         protected bool SetReserveThumbnail(RenderContent inResult, int inImageInstanceIndex)
