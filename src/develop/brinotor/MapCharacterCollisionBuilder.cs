@@ -88,7 +88,7 @@ namespace Mellero.Engine
             {
                 var scale = self.getScale();
 
-                self.collisionStatus.mdlToRbOffset = SharpKmyMath.Matrix4.translate(0.0f, area.height * scale.Y, 0.0f);
+                self.collisionStatus.mdlToRbOffset = SharpKmyMath.Matrix4.translate(0.0f, area.height * scale.Y / 2.0f, 0.0f);
 
                 scale = scale / 2.0f;
 
@@ -133,6 +133,8 @@ namespace Mellero.Engine
                         if (info.type != Common.Resource.CollisionInfo.Type.CONTROL)
                             continue;
                         rb = info.createRigidBody(self.physics, SharpKmyMath.Matrix4.identity(), new SharpKmyMath.Vector3(scale.X, scale.Y, scale.Z), info.mass, false, colType, colMask);
+                        if (rb == null)
+                            break;
                         offset = SharpKmyMath.Matrix4.translate(self.pos.X, self.pos.Y + scale.Y, self.pos.Z);
                         rb.setWorldMatrix(offset);
                         offset = info.getOffsetMatrix(new SharpKmyMath.Vector3(scale.X, scale.Y, scale.Z));
