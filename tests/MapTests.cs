@@ -192,6 +192,12 @@ namespace Mellero.Tests
                 chr.Update();
             Assert.Equal(3f, chr.pos.Y, 3);
             Assert.Equal(3f, chr.getRigidbody().getWorldMatrix().translation().y - chr.collisionStatus.mdlToRbOffset.m31, 3);
+
+            // 時間 0 の上下移動 (時間 0 のジャンプ) はその場で終わる
+            MapCharacterMoveMacro.addYTweener(chr, 0f, 3f, 4f, MapCharacterMoveMacro.UsingEasingFunction.EaseOut, false);
+            chr.Update();
+            Assert.Empty(chr.moveMacros);
+            Assert.Equal(4f, chr.pos.Y, 3);
         }
     }
 }

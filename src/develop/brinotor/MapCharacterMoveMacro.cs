@@ -59,7 +59,7 @@ namespace Mellero.Engine
                 if (totalElapasedTime > completeTime)
                     totalElapasedTime = completeTime;
 
-                float time = totalElapasedTime / completeTime;
+                float time = completeTime > 0.0f ? totalElapasedTime / completeTime : 1.0f;
 
                 Mellero.Engine.Easing.IEasing easing;
                 switch (usingEasingFunction)
