@@ -138,7 +138,7 @@ namespace Mellero.Engine
             mapWindow.Hide();
             mainMenu.Unlock();
             mainMenu.DiluteAlpha(1);
-            mainMenu.p.owner.EnableSideInput();
+            mainMenu.p.owner.DisableSideInput();
         }
 
         internal override MenuControllerState Update()
