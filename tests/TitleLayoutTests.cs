@@ -44,6 +44,21 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void ATitleSaveListWithThePartyImageTagOpensAndLoads()
+        {
+            string output;
+            var game = PlayerStartTests.Play("Down\nZ\nZ\n", out output, gamePath =>
+            {
+                var xml = Path.Combine(gamePath, "game.xml");
+                File.WriteAllText(xml, File.ReadAllText(xml).Replace(@"<text>\savemap</text>", @"<text>\savepartyimage</text>"));
+                GameDataManager.sSaveDir = Path.Combine(gamePath, "save");
+                GameDataManager.Save(GameDataManager.CreateNew(Catalog.load(gamePath)), 0);
+            });
+
+            Assert.IsType<MapScene>(game.scene);
+        }
+
+        [Fact]
         public void OptionChangesTheVolumeAndNewGameKeepsIt()
         {
             // Continue is greyed without saves: Down goes to Option

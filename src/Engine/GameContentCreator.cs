@@ -63,11 +63,14 @@ namespace Mellero.Engine
 			var party = gameMain.data.party;
 			var prevPartychars = gameMain.mapScene?.menuWindow?.Res?.partyChars;
 			var previewPartchars = gameMain.mapScene?.menuWindow?.RefreshPartyChr(savedata.party, gameMain.mapScene?.menuWindow?.Res.partyChars);
-			gameMain.mapScene.menuWindow.Res.partyChars = gameMain.mapScene?.menuWindow?.RefreshPartyChr(party, prevPartychars);
+			if (gameMain.mapScene?.menuWindow?.Res != null)
+			{
+				gameMain.mapScene.menuWindow.Res.partyChars = gameMain.mapScene?.menuWindow?.RefreshPartyChr(party, prevPartychars);
+			}
 			var player = gameMain.data.party.Trainer;
 			if (player == null)
 			{
-				inResult.PartyImageId = previewPartchars[0].image;
+				inResult.PartyImageId = previewPartchars?[0].image;
 			}
 			else
 			{
@@ -82,7 +85,7 @@ namespace Mellero.Engine
 			{
 				if (player == null)
 				{
-					inResult.PartyThumbnail = Thumbnail.create(previewPartchars[0].graphic);
+					inResult.PartyThumbnail = Thumbnail.create(previewPartchars?[0].graphic);
 				}
 				else
 				{
