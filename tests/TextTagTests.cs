@@ -52,11 +52,12 @@ namespace Mellero.Tests
         [Fact]
         public void TagsPastTheEndOfTheirListShowNoValue()
         {
-            var output = Draw(9, @"[\partyname[5]]", @"\partystatus[5][2]", @"<\itemname>", @"\partystatus[99]");
+            var output = Draw(9, @"[\partyname[5]]", @"\partystatus[5][2]", @"<\itemname>", @"\partystatus[99]", @"(\reservename[5])", @"\reservestatus[5][2]");
 
             Assert.DoesNotContain(@"\", output);
             Assert.DoesNotContain("Aren", output);
             Assert.DoesNotContain("Potion", output);
+            Assert.Equal("[]\n<>\n()\n----\n", output);
         }
     }
 }

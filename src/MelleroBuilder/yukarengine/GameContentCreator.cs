@@ -644,7 +644,7 @@ namespace Mellero.Engine {
                         var NPC_name = gameMain.data.party.getHeroName(players[memberIndex].rom.guId);
                         resultText = Regex.Replace(resultText, "\\\\partyname\\[[0-9]+\\]", NPC_name, RegexOptions.IgnoreCase);
                     } else {
-                        resultText = Regex.Replace(resultText, "\\\\partyname", "", RegexOptions.IgnoreCase);
+                        resultText = Regex.Replace(resultText, "\\\\partyname\\[[0-9]+\\]", "", RegexOptions.IgnoreCase);
                     }
                 }
             }
@@ -842,7 +842,7 @@ namespace Mellero.Engine {
                             resultText = Regex.Replace(resultText, strToReplace, status[i].ToString(), RegexOptions.IgnoreCase);
                         }
                     } else {
-                        resultText = Regex.Replace(resultText, "\\\\partystatus\\[[0-9]+\\]", "", RegexOptions.IgnoreCase);
+                        resultText = Regex.Replace(resultText, "\\\\partystatus\\[[0-9]+\\]\\[[0-9]+\\]", "", RegexOptions.IgnoreCase);
                     }
                 }
             }
@@ -2620,7 +2620,7 @@ namespace Mellero.Engine {
                         var NPC_name = gameMain.data.party.getHeroName(reserves[memberIndex].rom.guId);
                         resultText = Regex.Replace(resultText, "\\\\reservename\\[[0-9]+\\]", NPC_name, RegexOptions.IgnoreCase);
                     } else {
-                        resultText = Regex.Replace(resultText, "\\\\reservename", "", RegexOptions.IgnoreCase);
+                        resultText = Regex.Replace(resultText, "\\\\reservename\\[[0-9]+\\]", "", RegexOptions.IgnoreCase);
                     }
                 }
             }
@@ -2819,7 +2819,7 @@ namespace Mellero.Engine {
                             resultText = Regex.Replace(resultText, strToReplace, status[i].ToString(), RegexOptions.IgnoreCase);
                         }
                     } else {
-                        resultText = Regex.Replace(resultText, @"\\reservestatus\[[0-9]+\]", "", RegexOptions.IgnoreCase);
+                        resultText = Regex.Replace(resultText, @"\\reservestatus\[[0-9]+\]\[[0-9]+\]", "", RegexOptions.IgnoreCase);
                     }
                 }
             }
