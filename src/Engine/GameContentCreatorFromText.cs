@@ -78,11 +78,11 @@ namespace Mellero.Engine {
 				retStr = Regex.Replace(retStr, @"\\map", t, RegexOptions.IgnoreCase);
 			}
 			if (Regex.IsMatch(retStr, @"\\time", RegexOptions.IgnoreCase)) {
-				var time = gameMain?.data.system.GetPlayTime();
+				var time = gameMain?.data.system.GetPlayTime() ?? "";
 				retStr = Regex.Replace(retStr, @"\\time", time, RegexOptions.IgnoreCase);
 			}
 			if (Regex.IsMatch(retStr, @"\\money", RegexOptions.IgnoreCase)) {
-				var param = gameMain?.data.party.GetMoney().ToString();
+				var param = gameMain?.data.party.GetMoney().ToString() ?? "";
 				retStr = Regex.Replace(retStr, @"\\money", param, RegexOptions.IgnoreCase);
 			}
 			if (Regex.IsMatch(retStr, @"\\savemap", RegexOptions.IgnoreCase)) {
@@ -2229,11 +2229,11 @@ namespace Mellero.Engine {
 				retStr = Regex.Replace(retStr, @"\\map", t, RegexOptions.IgnoreCase);
 			}
 			if (Regex.IsMatch(retStr, @"\\time", RegexOptions.IgnoreCase)) {
-				var time = gameMain?.data.system.GetPlayTime();
+				var time = gameMain?.data.system.GetPlayTime() ?? "";
 				retStr = Regex.Replace(retStr, @"\\time", time, RegexOptions.IgnoreCase);
 			}
 			if (Regex.IsMatch(retStr, @"\\money", RegexOptions.IgnoreCase)) {
-				var param = gameMain?.data.party.GetMoney().ToString();
+				var param = gameMain?.data.party.GetMoney().ToString() ?? "";
 				retStr = Regex.Replace(retStr, @"\\money", param, RegexOptions.IgnoreCase);
 			}
 
