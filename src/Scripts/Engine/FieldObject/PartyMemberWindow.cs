@@ -16,6 +16,7 @@ namespace Mellero.Engine
             set
             {
                 sentence = value;
+                statusDigestDataList.Clear();
                 CreateMemberData();
             }
         }
