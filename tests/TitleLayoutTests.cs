@@ -39,7 +39,7 @@ namespace Mellero.Tests
             Assert.Contains("HP 77/120", output);
             Assert.IsType<MapScene>(game.scene);
             Assert.Equal("Forest Path", game.mapScene.map.name);
-            Assert.Equal(77, (int)game.data.party.Players[0].hitpoint);
+            Assert.Equal(77, game.data.party.Players[0].hitpoint);
             Assert.Equal(40, game.data.system.bgmVolume);
         }
 
@@ -68,7 +68,7 @@ namespace Mellero.Tests
             Assert.Contains("98", output);
             Assert.IsType<MapScene>(game.scene);
             Assert.Equal(98, game.data.system.bgmVolume);
-            Assert.Equal(100, game.data.system.seVolume);
+            Assert.Equal(Common.GameData.SystemData.DEFAULT_VOLUME, game.data.system.seVolume);
         }
 
         [Fact]
@@ -78,7 +78,7 @@ namespace Mellero.Tests
             var game = PlayWithSaves("Down\nDown\nZ\nDown\nDown\nRight\nX\nUp\nZ\nDown\nZ\n", out output, 1);
 
             Assert.Equal("Forest Path", game.mapScene.map.name);
-            Assert.Equal(100, game.data.system.bgmVolume);
+            Assert.Equal(Common.GameData.SystemData.DEFAULT_VOLUME, game.data.system.bgmVolume);
             Assert.Equal(Common.GameData.SystemData.MessageSpeed.SLOW, game.data.system.messageSpeed);
         }
 
@@ -104,7 +104,7 @@ namespace Mellero.Tests
 
             game = PlayWithSaves("Down\nZ\nLeft\nDown\nDown\nLeft\nDown\nDown\nZ\nX\n", out output);
 
-            Assert.Equal(100, game.data.system.bgmVolume);
+            Assert.Equal(Common.GameData.SystemData.DEFAULT_VOLUME, game.data.system.bgmVolume);
             Assert.Equal(Common.GameData.SystemData.MessageSpeed.NORMAL, game.data.system.messageSpeed);
         }
     }
