@@ -34,7 +34,7 @@ namespace Mellero.Engine
             exists = Util.file.exists(XmlPath);
             if (!exists)
             {
-                menuItemCollection = GetDefaultWindowParameters(exists);
+                menuItemCollection = GetDefaultMenuItemCollection(exists);
                 //ファイルが見つからない旨を伝えます
                 MessageBox.Show(string.Format(Mellero.Engine.Properties.Resources.str_WarningCantFindFile, XmlPath, System.Environment.NewLine),
                          Mellero.Engine.Properties.Resources.str_Warning,
@@ -51,7 +51,7 @@ namespace Mellero.Engine
                 }
                 catch(Exception)
                 {
-                    menuItemCollection = GetDefaultWindowParameters(true);
+                    menuItemCollection = GetDefaultMenuItemCollection(true);
                     //ファイルが壊れていた旨を伝えます
                     MessageBox.Show(string.Format(Mellero.Engine.Properties.Resources.str_WarningBrokenFile, XmlPath, System.Environment.NewLine),
                          Mellero.Engine.Properties.Resources.str_Warning,
@@ -71,13 +71,13 @@ namespace Mellero.Engine
             XElement tableElement = xDocument.Element(XmlTableElement);
             if (tableElement == null)
             {
-                menuItemCollection = GetDefaultWindowParameters(true);
+                menuItemCollection = GetDefaultMenuItemCollection(true);
                 return menuItemCollection;
             }
             var menuItemCollections = tableElement.Elements(XmlElements);
             if (menuItemCollections == null)
             {
-                menuItemCollection = GetDefaultWindowParameters(true);
+                menuItemCollection = GetDefaultMenuItemCollection(true);
                 return menuItemCollection;
             }
 
@@ -105,7 +105,7 @@ namespace Mellero.Engine
                 }
                 catch (Exception)
                 {
-                    menuItemCollection = GetDefaultWindowParameters(true);
+                    menuItemCollection = GetDefaultMenuItemCollection(true);
                     ShowWarningMessage();
                     return menuItemCollection;
                 }
@@ -126,7 +126,7 @@ namespace Mellero.Engine
             return menuItemCollection;
         }
 
-        private MenuItemCollection GetDefaultWindowParameters(bool exists)
+        private MenuItemCollection GetDefaultMenuItemCollection(bool exists)
         {
             MenuItemCollection menuItemCollection = default(MenuItemCollection);
 
