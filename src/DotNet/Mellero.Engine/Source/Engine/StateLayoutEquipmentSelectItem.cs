@@ -131,12 +131,12 @@ namespace Mellero.Engine
 						return currentState;
 					}
 
-					bool isTest = selectHero != null && selectItem.item == null;
-					if (!isTest)
+					bool canEquip = selectHero != null && selectItem.item == null;
+					if (!canEquip)
 					{
-						isTest = selectHero != null && selectHero.isAvailableItem(selectItem.item);
+						canEquip = selectHero != null && selectHero.isAvailableItem(selectItem.item);
 					}
-					if (!isTest)
+					if (!canEquip)
 					{
 						Audio.PlaySound(menuController.GameMain.se.cancel);
 						return currentState;
