@@ -96,8 +96,8 @@ namespace Mellero.Engine
             var rgba = new DrawingFillRectParamter.RGBA(255, 255, 255, 255);
             Vector2 baseLinePos = pos;
             baseLinePos.Y += 35.0f;
-            Vector2 scale2 = new Vector2(this.innerWidth, 4.0f);
-            var fillData = new DrawingFillRectParamter(rgba, baseLinePos, scale2);
+            Vector2 baseLineSize = new Vector2(this.innerWidth, 4.0f);
+            var fillData = new DrawingFillRectParamter(rgba, baseLinePos, baseLineSize);
             fillRectDataList.Add(fillData);
 
             Vector2 equipItemPos = baseLinePos;
