@@ -435,9 +435,9 @@ namespace Mellero.Engine
                 statusDigestIdxBase++;
             }
 
-            int totalPageX = Selected / singleColumnPageSelector.Row;
+            int currentPage = Selected / singleColumnPageSelector.Row;
 
-            windowPageDrawer.Draw(color, totalPageX);
+            windowPageDrawer.Draw(color, currentPage);
         }
 
         private void DrawImage(DrawingImageParameter imageData, Vector2 pos)
