@@ -144,8 +144,8 @@ namespace Mellero.Engine
             textData = new DrawingTextParameter(desc, descPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
 
-            Vector2 hpPos = descPos;
-            hpPos.Y += 40;
+            Vector2 skillTextPos = descPos;
+            skillTextPos.Y += 40;
 
             string skillText = p.gs.glossary.skill + ": ";
             if (skillList.Count > 0)
@@ -187,10 +187,10 @@ namespace Mellero.Engine
                 skillText += p.gs.glossary.nothing;
             }
 
-            textData = new DrawingTextParameter(skillText, hpPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
+            textData = new DrawingTextParameter(skillText, skillTextPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
-            Vector2 skillPos = hpPos;
-            skillPos.Y += 20;
+            Vector2 itemTextPos = skillTextPos;
+            itemTextPos.Y += 20;
 
             string itemText = p.gs.glossary.item + ": ";
             if (itemList.Count > 0)
@@ -232,33 +232,33 @@ namespace Mellero.Engine
                 itemText += p.gs.glossary.nothing;
             }
 
-            textData = new DrawingTextParameter(itemText, skillPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
+            textData = new DrawingTextParameter(itemText, itemTextPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
-            Vector2 itemPos = skillPos;
-            itemPos.Y += 20;
+            Vector2 statusPos = itemTextPos;
+            statusPos.Y += 20;
 
-            textData = new DrawingTextParameter(p.gs.glossary.hp + ": " + hp.ToString(), itemPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
+            textData = new DrawingTextParameter(p.gs.glossary.hp + ": " + hp.ToString(), statusPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
-            itemPos.Y += 20;
+            statusPos.Y += 20;
 
-            textData = new DrawingTextParameter(p.gs.glossary.attackPower + ": " + at.ToString(), itemPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
+            textData = new DrawingTextParameter(p.gs.glossary.attackPower + ": " + at.ToString(), statusPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
-            itemPos.Y += 20;
+            statusPos.Y += 20;
 
-            textData = new DrawingTextParameter(p.gs.glossary.defense + ": " + df.ToString(), itemPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
+            textData = new DrawingTextParameter(p.gs.glossary.defense + ": " + df.ToString(), statusPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
-            itemPos.Y += 20;
+            statusPos.Y += 20;
 
-            textData = new DrawingTextParameter(p.gs.glossary.magic + ": " + mg.ToString(), itemPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
+            textData = new DrawingTextParameter(p.gs.glossary.magic + ": " + mg.ToString(), statusPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
-            itemPos.Y += 20;
+            statusPos.Y += 20;
 
-            textData = new DrawingTextParameter(p.gs.glossary.speed + ": " + sp.ToString(), itemPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
+            textData = new DrawingTextParameter(p.gs.glossary.speed + ": " + sp.ToString(), statusPos, TextDrawer.HorizontalAlignment.Left, Color.White, 0.65f);
             drawingData.Add(textData);
 
             Vector2 maskPos = new Vector2(innerWidth* 0.5f, innerHeight);
 
-            float maskSize = innerHeight - skillPos.Y;
+            float maskSize = innerHeight - itemTextPos.Y;
             Vector2 maskArea = new Vector2(maskSize, maskSize);
             DrawingImageParameter maskData = new DrawingImageParameter(mask, maskPos, maskArea , maskColor, 1f);
             drawingData.Add(maskData);
