@@ -483,7 +483,7 @@ namespace Mellero.Engine
 			if (windowState != WindowState.SHOW_WINDOW)
 				return;
 
-			Vector2 fillRectPos = new Vector2(innerWidth * 0.6f, 6);
+			Vector2 fillRectPos = new Vector2(innerWidth * DISTANCE_FROM_LEFT_SCALE, 6);
 			Vector2 fillRectBaseArea = new Vector2(innerWidth * 0.4f, itemHeight - 6);
 
 			int itemCount = 0;
@@ -534,12 +534,12 @@ namespace Mellero.Engine
 				settingPos.X = settingPos.X + (-innerWidth * DISTANCE_FROM_LEFT_SCALE + 8);
 				Vector2 settingSize = new Vector2(innerWidth * DISTANCE_FROM_LEFT_SCALE - GAUGE_OFFSET_X, itemHeight * 0.5f);
 
-				if (itemCount < 2)
+				if (itemCount < (int)ConfigValue.TEXT_MESSAGE_SPEED)
 				{
 					settingPos.Y -= DISTANCE_FROM_FRAME_LEFT_2_TEXT_HEAD;
 					DrawGauge(itemCount, settingPos, settingSize);
 				}
-				else if (itemCount >= 2 && itemCount < 4)
+				else if (itemCount >= (int)ConfigValue.TEXT_MESSAGE_SPEED && itemCount < (int)ConfigValue.RESTORE)
 				{
 					settingPos.Y += (((float)(itemHeight - 16)) * 0.2f);
 					DrawSettingText(itemCount, settingPos, settingSize);
@@ -566,9 +566,9 @@ namespace Mellero.Engine
 				TextDrawer.VerticalAlignment.Center, textData.Color, textData.Scale);
 		}
 
-		private void DrawGauge(int settingValue, Vector2 pos, Vector2 size)
+		private void DrawGauge(int settingValuesIndex, Vector2 pos, Vector2 size)
 		{
-			p.textDrawer.DrawStringSoloColor(settingValues[settingValue].ToString(), pos, size,
+			p.textDrawer.DrawStringSoloColor(settingValues[settingValuesIndex].ToString(), pos, size,
 				TextDrawer.HorizontalAlignment.Center, TextDrawer.VerticalAlignment.Center, Color.White, GAUGE_VALUE_TEXT_SCALE);
 			pos.Y += (itemHeight / 2);
 
@@ -583,7 +583,7 @@ namespace Mellero.Engine
 			Graphics.DrawFillRect((int)pos.X, (int)pos.Y, (int)size.X, (int)size.Y, 0, 0, 0, 128, 1);
 
 			// メインのゲージ.
-			size.X = size.X * settingValues[settingValue] / 100f;
+			size.X = size.X * settingValues[settingValuesIndex] / (float)MAX_SOUND_VOLUME;
 			Graphics.DrawFillRect((int)pos.X, (int)pos.Y, (int)size.X, (int)size.Y, 64, 48, 192, 255, 1);
 			// メインのゲージ下半分.
 			size.Y /= 2;
@@ -594,15 +594,15 @@ namespace Mellero.Engine
 			Graphics.DrawFillRect((int)pos.X, (int)pos.Y, (int)size.X, (int)size.Y, 16, 8, 64, 255, 1);
 		}
 
-		private void DrawSettingText(int settingValue, Vector2 pos, Vector2 size)
+		private void DrawSettingText(int settingValuesIndex, Vector2 pos, Vector2 size)
 		{
-			p.textDrawer.DrawStringSoloColor(settingTexts[settingValue][settingValues[settingValue]], pos, size,
+			p.textDrawer.DrawStringSoloColor(settingTexts[settingValuesIndex][settingValues[settingValuesIndex]], pos, size,
 				TextDrawer.HorizontalAlignment.Center, TextDrawer.VerticalAlignment.Center, Color.White, SETTING_TEXT_SCALE);
 		}
 
-		private void DrawCursor(int settingValue, Vector2 pos, Vector2 size)
+		private void DrawCursor(int settingValuesIndex, Vector2 pos, Vector2 size)
 		{
-			if (settingValue < (int)ConfigValue.TEXT_MESSAGE_SPEED || settingValue > (int)ConfigValue.CURSOR_POSITION)
+			if (settingValuesIndex < (int)ConfigValue.TEXT_MESSAGE_SPEED || settingValuesIndex > (int)ConfigValue.CURSOR_POSITION)
 				return;
 
 			int cursorWidth = Graphics.GetImageWidth(cursorImageId);
@@ -615,10 +615,10 @@ namespace Mellero.Engine
 			Rectangle destRect = new Rectangle((int)(innerWidth * DISTANCE_FROM_LEFT_SCALE), (int)pos.Y, -cursorWidth, cursorHeight);
 			Rectangle srcRect = new Rectangle(0, 0, cursorWidth, cursorHeight);
 
-			if (settingValues[settingValue] > 0)
+			if (settingValues[settingValuesIndex] > 0)
 				Graphics.DrawImage(cursorImageId, (int)pos.X, (int)pos.Y, 1);
 
-			if (settingValues[settingValue] < maximumSettingValues[settingValue])
+			if (settingValues[settingValuesIndex] < maximumSettingValues[settingValuesIndex])
 				Graphics.DrawImage(cursorImageId, destRect, srcRect, 1);
 		}
 		#endregion
