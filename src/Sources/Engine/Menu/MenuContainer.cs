@@ -688,12 +688,12 @@ namespace Mellero.Engine
 
         internal MenuSubPanelProperty CreateMenuSubPanelProperty()
         {
-            Vector2 menuSubPanelProperty = new Vector2(menuItem.subItemsBaseWidth, menuItem.subItemsBaseHeight);
+            Vector2 subItemsBaseSize = new Vector2(menuItem.subItemsBaseWidth, menuItem.subItemsBaseHeight);
             return new MenuSubPanelProperty(
                 menuItem.subItemSelectedBackground,
                 menuItem.subItemBaseBackground,
                 menuItem.subItemCursor,
-                menuSubPanelProperty,
+                subItemsBaseSize,
                 menuItem.offset,
                 menuItem.subItemMergin,
                 menuItem.subItemCursorOffset,
