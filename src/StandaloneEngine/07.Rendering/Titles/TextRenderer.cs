@@ -152,8 +152,8 @@ namespace Mellero.Engine
 				}
 
 				//次の行の表示位置をずらす
-				var strLength = textDrawer.MeasureString(this.font, text).Y * textScale;
-				drawPosition.Y += strLength;
+				var lineHeight = textDrawer.MeasureString(this.font, text).Y * textScale;
+				drawPosition.Y += lineHeight;
 			}
 		}
 
