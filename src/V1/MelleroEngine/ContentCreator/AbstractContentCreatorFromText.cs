@@ -297,20 +297,19 @@ namespace Mellero.Engine
                 {
                     if (thumbnailInfoDic.ContainsKey(inSize))
                     {
-                        common.ThumbnailManager.ThumbnailInfo inThu = thumbnailInfoDic[inSize];
-                        if (!inThu.IsCreated)
+                        common.ThumbnailManager.ThumbnailInfo thumbnailInfo = thumbnailInfoDic[inSize];
+                        if (!thumbnailInfo.IsCreated)
                         {
                             // ここがnullを返しても、テクスチャが作られていないだけでしかない。
                             // 他の収録タイミングで作成されることを待てばいいだけなので、nullを返す場合がある
                             return null;
                         }
 
-                        return inThu.GetTexture();
+                        return thumbnailInfo.GetTexture();
                     }
                     else
                     {
-                        Vector2 otherSize = inSize;
-                        thumbnailInfoDic.Add(inSize, common.ThumbnailManager.CreateThumbnail((int)otherSize.X, (int)otherSize.Y, this.graphic.guId, isAnimation));
+                        thumbnailInfoDic.Add(inSize, common.ThumbnailManager.CreateThumbnail((int)inSize.X, (int)inSize.Y, this.graphic.guId, isAnimation));
                     }
                 }
 
