@@ -48,10 +48,10 @@ public class SkyDrawer {
 
     internal void Draw(Render scn) {
         var viewMat = new Matrix4();
-        var viewMat2 = new Matrix4();
+        var savedProj = new Matrix4();
 
         Matrix4 cameraMatrix = proj;
-        scn.getViewMatrix(ref viewMat2, ref viewMat);
+        scn.getViewMatrix(ref savedProj, ref viewMat);
 
         if (Func.IsReady() == true) {
             if (Render.isSameScene(scn, Render.getRenderL())) {
@@ -64,7 +64,7 @@ public class SkyDrawer {
         scn.setViewMatrix(cameraMatrix, viewMat);
         var lm = Matrix4.translate(offset.X, offset.Y, offset.Z) * Matrix4.scale(scale.X, scale.Y, scale.Z);
         skyModelList.ForEach(x => {x.setL2W(lm);});
-        scn.setViewMatrix(viewMat2, viewMat);
+        scn.setViewMatrix(savedProj, viewMat);
     }
 
     internal void setPlayerOffset(Vector3 po) {
