@@ -229,7 +229,7 @@ namespace Mellero.Engine
                 (byte)(color.R * intens),
                 (byte)(color.G * intens),
                 (byte)(color.B * intens),
-                (byte)color.A);
+                color.A);
             colorFadeInOut *= GetRenderAlpha();
 
             Rectangle r = GetClipRectAngle();

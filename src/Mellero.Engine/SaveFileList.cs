@@ -540,7 +540,7 @@ namespace Mellero.Engine
             var     imageArea       = new Rectangle((int) pos.X, (int) pos.Y, (int) area.X, (int) area.Y);
             var     origArea        = new Rectangle(0, 0, (int) (area.X * imageScale), (int) (area.Y * imageScale));
             origArea.X              = (Graphics.GetImageWidth(image) - origArea.Width) / 2 + 15;
-            origArea.Y              = (int) ((Graphics.GetImageHeight(image) - origArea.Height) / 3 - 10);
+            origArea.Y              = (Graphics.GetImageHeight(image) - origArea.Height) / 3 - 10;
 
             float   blinkCoeff      = color.A / 255.0f;
             var     col             = new Microsoft.Xna.Framework.Color((byte) (imageData.Color.R * blinkCoeff),
@@ -558,7 +558,7 @@ namespace Mellero.Engine
             var     col                 = new Microsoft.Xna.Framework.Color((byte) (textData.Color.R * blinkCoeff),
                                                                         (byte) (textData.Color.G * blinkCoeff),
                                                                         (byte) (textData.Color.B * blinkCoeff),
-                                                                        (byte) (color.A));
+                                                                        color.A);
             float   areaWidth           = size.X - pos.X;
             string  renderingText       = p.textDrawer.GetContentText(textData.Text, (int) areaWidth, textData.Scale);
             p.textDrawer.DrawStringSoloColor(renderingText, pos, 0, textData.HorizontalAlignment, col, textData.Scale);

@@ -450,8 +450,8 @@ namespace Mellero.Engine
                             {
                                 icon.SetSize(image);
 
-                                icon.DivideX = (int)image.Width / 32;
-                                icon.DivideY = (int)image.Height / 32;
+                                icon.DivideX = image.Width / 32;
+                                icon.DivideY = image.Height / 32;
                             }
                         }
                     }

@@ -88,8 +88,8 @@ namespace Mellero.Engine
 
             x = 0;
             y = 0;
-            w = (int)Graphics.GetImageWidth(this.texture);
-            h = (int)Graphics.GetImageHeight(this.texture);
+            w = Graphics.GetImageWidth(this.texture);
+            h = Graphics.GetImageHeight(this.texture);
             if ((flip & 2)== 2) //上下反転
             {
                 y = h*-1;

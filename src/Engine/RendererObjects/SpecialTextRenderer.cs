@@ -254,7 +254,7 @@ namespace Mellero.Engine
                 if (iw > ih)
                 {
                     // 横に長い画像の場合はアスペクト比を元にリサイズする
-                    imageRatio = ih / (float)iw;
+                    imageRatio = ih / iw;
                     size.Y = size.X * imageRatio;
 
                     float padding = size.X - size.Y;
@@ -263,7 +263,7 @@ namespace Mellero.Engine
                 else
                 {
                     // 縦に長い画像の場合はアスペクト比を元にリサイズする
-                    imageRatio = iw / (float)ih;
+                    imageRatio = iw / ih;
                     size.X = size.Y * imageRatio;
 
                     float padding = size.Y - size.X;
@@ -322,7 +322,7 @@ namespace Mellero.Engine
                 if (iw > ih)
                 {
                     // 横に長い画像の場合はアスペクト比を元にリサイズする
-                    imageRatio = ih / (float)iw;
+                    imageRatio = ih / iw;
                     size.Y = size.X * imageRatio;
 
                     float padding = size.X - size.Y;
@@ -331,7 +331,7 @@ namespace Mellero.Engine
                 else
                 {
                     // 縦に長い画像の場合はアスペクト比を元にリサイズする
-                    imageRatio = iw / (float)ih;
+                    imageRatio = iw / ih;
                     size.X = size.Y * imageRatio;
 
                     float padding = size.Y - size.X;

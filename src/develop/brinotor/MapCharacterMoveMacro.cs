@@ -205,7 +205,7 @@ namespace Mellero.Engine
                 if (turn180degree && startDirRad < targetDirRad)
                     startDirRad += 2.0f * (float)System.Math.PI;
 
-                needRefreshDirByStep = (int)moveType >= (int)MoveType.DestTurnRight && (int)moveType <= (int)MoveType.DestTurnLeft;
+                needRefreshDirByStep = moveType >= (int)MoveType.DestTurnRight && moveType <= (int)MoveType.DestTurnLeft;
             }
 
             SharpKmyMath.Vector3 lastPosition = SharpKmyMath.Vector3.zero;

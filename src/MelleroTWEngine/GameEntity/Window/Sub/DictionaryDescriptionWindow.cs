@@ -277,7 +277,7 @@ namespace Mellero.Engine
             {
                 float alpha = this.color.A / 255f;
 
-                Color c = new Color((byte)(Color.White.R * alpha), (byte)(Color.White.G * alpha), (byte)(Color.White.B * alpha), (byte)(this.color.A));
+                Color c = new Color((byte)(Color.White.R * alpha), (byte)(Color.White.G * alpha), (byte)(Color.White.B * alpha), this.color.A);
 
                 p.textDrawer.DrawStringSoloColor(Sentence, currentPos, 0, TextDrawer.HorizontalAlignment.Left, c, 1);
                 currentPos.Y += TEXT_OFFSET_Y;
