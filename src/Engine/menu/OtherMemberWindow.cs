@@ -424,8 +424,7 @@ namespace Mellero.Engine
                 vec2.y += TEXT_OFFSET_Y;
             }
 
-            var size = itemHeight;
-            var vec22 = new SharpKmyMath.Vector2(innerWidth, size * singleColumnPageSelector.Row);
+            var vec22 = new SharpKmyMath.Vector2(innerWidth, itemHeight * singleColumnPageSelector.Row);
             touchCollider.CreateColliders(vec2, vec22, singleColumnPageSelector.Row);
             int pageRowMax = statusDigestDataList.Count / singleColumnPageSelector.Row;
             if (statusDigestDataList.Count % singleColumnPageSelector.Row != 0)
@@ -496,8 +495,7 @@ namespace Mellero.Engine
                     p.selBox.Draw(pos, size, blinker.getColor());
                 if (i == SelectingIndex && !locked)
                 {
-                    var color = Color.White;
-                    p.selBox.Draw(pos, size, color);
+                    p.selBox.Draw(pos, size, Color.White);
                 }
 
                 pos.X--;

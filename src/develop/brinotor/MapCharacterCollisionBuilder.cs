@@ -231,8 +231,7 @@ namespace Mellero.Engine
 
                 float height = scale.Y - self.collisionStatus.radius * 2;
 
-                float offsetY = height;
-                var offset = SharpKmyMath.Matrix4.translate(self.pos.X, self.pos.Y + offsetY / 2f, self.pos.Z);
+                var offset = SharpKmyMath.Matrix4.translate(self.pos.X, self.pos.Y + height / 2f, self.pos.Z);
                 collider = self.physics.createCapsuleCollider(self.collisionStatus.radius, height, offset, colType, colMask, 1);
             }
 

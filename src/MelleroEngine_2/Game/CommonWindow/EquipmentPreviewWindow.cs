@@ -116,8 +116,7 @@ namespace Mellero.Engine
                 }
 
                 int categoryIconIndex = this.categoryIcons[n];
-                Vector2 pos2 = equipItemPos;
-                var chipImageData = new DrawingChipImageParameter(this.equipmentIconId, pos2, new Vector2(categoryIconIndex, 0), new Vector2(32, 32), Color.White);
+                var chipImageData = new DrawingChipImageParameter(this.equipmentIconId, equipItemPos, new Vector2(categoryIconIndex, 0), new Vector2(32, 32), Color.White);
                 this.chipImageDataList.Add(chipImageData);
 
                 Vector2 itemNamePos = equipItemPos;

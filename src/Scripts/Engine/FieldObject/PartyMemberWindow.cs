@@ -415,8 +415,7 @@ namespace Mellero.Engine
             // コライダ作成
             if (Sentence != string.Empty)
                 touchBaseOffset.y += 35;
-            int itemSize = itemHeight;
-            SharpKmyMath.Vector2 touchSize = new SharpKmyMath.Vector2(innerWidth, itemSize * singleColumnPageSelector.Row);
+            SharpKmyMath.Vector2 touchSize = new SharpKmyMath.Vector2(innerWidth, itemHeight * singleColumnPageSelector.Row);
             touchCollider.CreateColliders(touchBaseOffset, touchSize, singleColumnPageSelector.Row);
 
             int maxPage = statusDigestDataList.Count / singleColumnPageSelector.Row;
@@ -482,8 +481,7 @@ namespace Mellero.Engine
                     p.selBox.Draw(drawOffset, drawSize, blinker.getColor());
                 if (drawIdx == SelectingIndex && !locked)
                 {
-                    Xna.Color tmpColor = Xna.Color.White;
-                    p.selBox.Draw(drawOffset, drawSize, tmpColor);
+                    p.selBox.Draw(drawOffset, drawSize, Xna.Color.White);
                 }
 
                 // カーソル画像を元のサイズに戻す

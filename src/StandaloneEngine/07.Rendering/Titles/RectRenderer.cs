@@ -54,14 +54,12 @@ namespace Mellero.Engine
 
 		public override Vector2 GetRenderPosition()
 		{
-			var baseValue = base.GetRenderPosition();
-			return baseValue;
+			return base.GetRenderPosition();
 		}
 
 		internal override Rectangle GetClipRectAngle()
 		{
-			var baseValue = base.GetClipRectAngle();
-			return baseValue;
+			return base.GetClipRectAngle();
 		}
 	}
 }

@@ -40,8 +40,7 @@ namespace Mellero.Engine
 			if (drawPosition.X < 0) drawPosition.X = 0;
 			if (drawPosition.Y < 0) drawPosition.Y = 0;
 			var size = GetScaledSize();
-			var rect = new Rectangle((int)drawPosition.X, (int)drawPosition.Y, (int)size.X, (int)size.Y);
-			return rect;
+			return new Rectangle((int)drawPosition.X, (int)drawPosition.Y, (int)size.X, (int)size.Y);
 		}
 	}
 }

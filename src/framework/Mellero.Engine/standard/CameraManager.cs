@@ -357,8 +357,7 @@ namespace Mellero.Engine
             if (catalog.getGameSettings().isTpsMode)
             {
                 var rotationY = Matrix.CreateFromAxisAngle(new Microsoft.Xna.Framework.Vector3(0, 1, 0), MathHelper.ToRadians(playerAngY));
-                var t = rotationY;
-                target = Microsoft.Xna.Framework.Vector3.Transform(m_last_position, t);
+                target = Microsoft.Xna.Framework.Vector3.Transform(m_last_position, rotationY);
             }
             else
             {

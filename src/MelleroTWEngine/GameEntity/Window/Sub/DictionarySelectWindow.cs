@@ -301,9 +301,7 @@ namespace Mellero.Engine
                 basePos.y += TEXT_OFFSET_Y;
             }
 
-            int eachHeight = itemHeight;
-
-            SharpKmyMath.Vector2 box = new SharpKmyMath.Vector2(innerWidth, eachHeight * singleColumnPageSelector.Row);
+            SharpKmyMath.Vector2 box = new SharpKmyMath.Vector2(innerWidth, itemHeight * singleColumnPageSelector.Row);
 
             touchCollider.CreateColliders(basePos, box, singleColumnPageSelector.Row);
 
