@@ -1093,7 +1093,7 @@ namespace Mellero.Engine {
 				retContent.EquipmentIconImageId = catalog.getItemFromGuid(catalog.getGameSettings().GraphicEquipIconsSprite) as Common.Resource.Texture;
 				if (retContent.EquipmentIconImageId != null && catalog.getGameSettings().GraphicEquipIconsSprite == Common.Resource.Texture.GetCommonTextureGuid(Common.Resource.Texture.CommonTexture.system_icon_mono)) {
 					retContent.EquipmentIconImageId.slice = Common.Resource.Texture.Slice.CELL;
-					retContent.EquipmentIconImageId.hsliceParam = 6;
+					retContent.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
 					retContent.EquipmentIconImageId.vsliceParam = 1;
 				}
 				if (retContent.EquipmentIconImageId != null) {
@@ -1113,7 +1113,7 @@ namespace Mellero.Engine {
 					retContent.EquipmentIconImageId = catalog.getItemFromGuid(catalog.getGameSettings().GraphicEquipIconsSprite) as Common.Resource.Texture;
 					if (retContent.EquipmentIconImageId != null && catalog.getGameSettings().GraphicEquipIconsSprite == Common.Resource.Texture.GetCommonTextureGuid(Common.Resource.Texture.CommonTexture.system_icon_mono)) {
 						retContent.EquipmentIconImageId.slice = Common.Resource.Texture.Slice.CELL;
-						retContent.EquipmentIconImageId.hsliceParam = 6;
+						retContent.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
 						retContent.EquipmentIconImageId.vsliceParam = 1;
 					}
 					if (retContent.EquipmentIconImageId != null) {

@@ -1427,7 +1427,7 @@ namespace Mellero.Engine {
                     result.EquipmentIconImageId = this.catalog.getItemFromGuid(catalog.getGameSettings().GraphicEquipIconsSprite) as Texture;
                     if (result.EquipmentIconImageId != null && catalog.getGameSettings().GraphicEquipIconsSprite == Texture.GetCommonTextureGuid(Texture.CommonTexture.Blank20x20x6)) {
                         result.EquipmentIconImageId.slice = Texture.Slice.Horizontal;
-                        result.EquipmentIconImageId.hsliceParam = 6;
+                        result.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
                         result.EquipmentIconImageId.vsliceParam = 1;
                     }
                     if (result.EquipmentIconImageId != null) {
@@ -1442,7 +1442,7 @@ namespace Mellero.Engine {
                     result.EquipmentIconImageId = this.catalog.getItemFromGuid(catalog.getGameSettings().GraphicEquipIconsSprite) as Texture;
                     if (result.EquipmentIconImageId != null && catalog.getGameSettings().GraphicEquipIconsSprite == Texture.GetCommonTextureGuid(Texture.CommonTexture.Blank20x20x6)) {
                         result.EquipmentIconImageId.slice = Texture.Slice.Horizontal;
-                        result.EquipmentIconImageId.hsliceParam = 6;
+                        result.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
                         result.EquipmentIconImageId.vsliceParam = 1;
                     }
                     if (result.EquipmentIconImageId != null) {
@@ -1466,7 +1466,7 @@ namespace Mellero.Engine {
                         result.EquipmentIconImageId = this.catalog.getItemFromGuid(catalog.getGameSettings().GraphicEquipIconsSprite) as Texture;
                         if (result.EquipmentIconImageId != null && catalog.getGameSettings().GraphicEquipIconsSprite == Texture.GetCommonTextureGuid(Texture.CommonTexture.Blank20x20x6)) {
                             result.EquipmentIconImageId.slice = Texture.Slice.Horizontal;
-                            result.EquipmentIconImageId.hsliceParam = 6;
+                            result.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
                             result.EquipmentIconImageId.vsliceParam = 1;
                         }
                         if (result.EquipmentIconImageId != null) {
@@ -1486,7 +1486,7 @@ namespace Mellero.Engine {
                         result.EquipmentIconImageId = this.catalog.getItemFromGuid(catalog.getGameSettings().GraphicEquipIconsSprite) as Texture;
                         if (result.EquipmentIconImageId != null && catalog.getGameSettings().GraphicEquipIconsSprite == Texture.GetCommonTextureGuid(Texture.CommonTexture.Blank20x20x6)) {
                             result.EquipmentIconImageId.slice = Texture.Slice.Horizontal;
-                            result.EquipmentIconImageId.hsliceParam = 6;
+                            result.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
                             result.EquipmentIconImageId.vsliceParam = 1;
                         }
                         if (result.EquipmentIconImageId != null) {

@@ -991,7 +991,7 @@ namespace Mellero.Engine
                     if (catalog.getGameSettings().GraphicEquipIconsSprite == Mellero.Common.Resource.Texture.GetCommonTextureGuid(Mellero.Common.Resource.Texture.CommonTexture.LUNAR_EQUIP))
                     {
                         renderContent.EquipmentIconImageId.slice = Mellero.Common.Resource.Texture.Slice.NONE;
-                        renderContent.EquipmentIconImageId.hsliceParam = 6;
+                        renderContent.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
                         renderContent.EquipmentIconImageId.vsliceParam = 1;
                     }
                 }
@@ -1013,7 +1013,7 @@ namespace Mellero.Engine
                         if (catalog.getGameSettings().GraphicEquipIconsSprite == Mellero.Common.Resource.Texture.GetCommonTextureGuid(Mellero.Common.Resource.Texture.CommonTexture.LUNAR_EQUIP))
                         {
                             renderContent.EquipmentIconImageId.slice = Mellero.Common.Resource.Texture.Slice.NONE;
-                            renderContent.EquipmentIconImageId.hsliceParam = 6;
+                            renderContent.EquipmentIconImageId.hsliceParam = EQUIP_ICON_AMOUNT;
                             renderContent.EquipmentIconImageId.vsliceParam = 1;
                         }
                     }

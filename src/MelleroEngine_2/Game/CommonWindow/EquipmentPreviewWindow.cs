@@ -47,7 +47,7 @@ namespace Mellero.Engine
             if (equipmentIconId != null && catalog.getGameSettings().GraphicEquipIconsSprite == Texture.GetCommonTextureGuid(Texture.CommonTexture.Texture5))
             {
                 equipmentIconId.slice = Texture.Slice.GRID;
-                equipmentIconId.hsliceParam = 6;
+                equipmentIconId.hsliceParam = ICON_AMOUNT;
                 equipmentIconId.vsliceParam = 1;
             }
 
