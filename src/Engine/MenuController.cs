@@ -240,7 +240,7 @@ namespace Mellero.Engine
                 if (r == -2) {
                     End();
                 }
-                if (config.Result == 4) {
+                if (config.Result == ConfigWindow.RESTORE_INDEX) {
                     Audio.PlaySound(this.mainMenu.p.owner.Parent.owner.se.item, 0.0f, 1.0f, 1.0f);
                     config.RestoreDefaults();
                     config.Result = -1;

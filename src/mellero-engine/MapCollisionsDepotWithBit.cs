@@ -76,7 +76,7 @@ namespace Mellero.Engine
         {
             if (positionX < 0 || positionZ < 0 || positionX > sameXZMapCollisionsWithBit.GetLength(0) - 1 || positionZ > sameXZMapCollisionsWithBit.GetLength(1) - 1)
             {
-                return 0;
+                return MapCollisionBit.StairStatus.noStair;
             }
             return sameXZMapCollisionsWithBit[positionX, positionZ].GetStairStatus(height);
         }

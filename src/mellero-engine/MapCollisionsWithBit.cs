@@ -93,7 +93,7 @@ namespace Mellero.Engine
 
             if (tuple.Item1 < 0 || tuple.Item1 >= MapCollisions.Count)
             {
-                return 0;
+                return MapCollisionBit.StairStatus.noStair;
             }
             return MapCollisions[tuple.Item1].GetStairStatus(tuple.Item2);
         }

@@ -414,7 +414,7 @@ namespace Mellero.Engine
 
             // コライダ作成
             if (Sentence != string.Empty)
-                touchBaseOffset.y += 35;
+                touchBaseOffset.y += TEXT_OFFSET_Y;
             SharpKmyMath.Vector2 touchSize = new SharpKmyMath.Vector2(innerWidth, itemHeight * singleColumnPageSelector.Row);
             touchCollider.CreateColliders(touchBaseOffset, touchSize, singleColumnPageSelector.Row);
 
@@ -429,7 +429,7 @@ namespace Mellero.Engine
             {
                 touchBaseOffset.y = 0;
                 if (Sentence != string.Empty)
-                    touchBaseOffset.y += 35;
+                    touchBaseOffset.y += TEXT_OFFSET_Y;
                 touchBaseOffset.y += touchSize.y;
                 touchSize.x = innerWidth;
                 touchSize.y = 25;
@@ -463,7 +463,7 @@ namespace Mellero.Engine
                 float alpha = color.A / 255.0f;
                 Xna.Color drawingColor = new Xna.Color((byte)(Xna.Color.White.R * alpha), (byte)(Xna.Color.White.G * alpha), (byte)(Xna.Color.White.B * alpha), color.A);
                 p.textDrawer.DrawStringSoloColor(Sentence, drawOffset, 0, TextDrawer.HorizontalAlignment.Left, drawingColor);
-                drawOffset.Y += 35;
+                drawOffset.Y += TEXT_OFFSET_Y;
             }
 
             // 描画用に現在のページの先頭を取得しておく
