@@ -28,7 +28,7 @@ namespace Mellero.Engine {
 
 
 
-			var glossary = gameMain.catalog.getGameSettings().glossary.noItem;
+			var emptyItemText = gameMain.catalog.getGameSettings().glossary.noItem;
 			var itemList = gameMain.data.party.Items;
 			var tmpItemList = itemList;
 			if (tmpItemList.Count == 0) {
@@ -50,14 +50,14 @@ namespace Mellero.Engine {
 				tmpItemList = new List<Common.GameData.Party.ItemStack>();
 				tmpItemList.Add(new Common.GameData.Party.ItemStack());
 				tmpItemList.AddRange(itemList.Where((i) => {return i.item.IsArmor && i.item.equipType == equipPos;}).ToList());
-				glossary = gameMain.catalog.getGameSettings().glossary.removeItem;
+				emptyItemText = gameMain.catalog.getGameSettings().glossary.removeItem;
 			}
 			if (Common.Rom.ItemType.weapon == itemTy) {
 				tmpItemList = new List<Common.GameData.Party.ItemStack>();
 				var emptyItemStack = new Common.GameData.Party.ItemStack();
 				tmpItemList.Add(emptyItemStack);
 				tmpItemList.AddRange(itemList.Where((i) => {return i.item.IsWeapon;}).ToList());
-				glossary = gameMain.catalog.getGameSettings().glossary.removeItem;
+				emptyItemText = gameMain.catalog.getGameSettings().glossary.removeItem;
 			}
 			var currentContetIndex = ContentIndex + OnePageContenAmount * ContetnPage;
 
@@ -795,7 +795,7 @@ namespace Mellero.Engine {
 					if (item != null) {
 						retStr = Regex.Replace(retStr, @"\\itemname", item.Name, RegexOptions.IgnoreCase);
 					} else {
-						retStr = Regex.Replace(retStr, @"\\itemname", glossary, RegexOptions.IgnoreCase);
+						retStr = Regex.Replace(retStr, @"\\itemname", emptyItemText, RegexOptions.IgnoreCase);
 					}
 				} else {
 					retStr = Regex.Replace(retStr, @"\\itemname", "", RegexOptions.IgnoreCase);
