@@ -139,7 +139,7 @@ namespace Mellero.Engine
             var statusPreview = new StatusPreviewWindow();
             statusPreview.Initialize(itemListRes, WindowParameters.StatusWindowParameter.PositionX, WindowParameters.StatusWindowParameter.PositionY, WindowParameters.StatusWindowParameter.Width, WindowParameters.StatusWindowParameter.Height);
 
-            var charaate = new HeroBustUpDrawer(WindowParameters.CharacterBustUpDrawer.MovedPositionX, WindowParameters.CharacterBustUpDrawer.MovedPositionY, WindowParameters.CharacterBustUpDrawer.DefaultPositionX, WindowParameters.CharacterBustUpDrawer.DefaultPositionY, WindowParameters.CharacterBustUpDrawer.Width, WindowParameters.CharacterBustUpDrawer.Height);
+            var heroBustUp = new HeroBustUpDrawer(WindowParameters.CharacterBustUpDrawer.MovedPositionX, WindowParameters.CharacterBustUpDrawer.MovedPositionY, WindowParameters.CharacterBustUpDrawer.DefaultPositionX, WindowParameters.CharacterBustUpDrawer.DefaultPositionY, WindowParameters.CharacterBustUpDrawer.Width, WindowParameters.CharacterBustUpDrawer.Height);
 
             detail = new MenuGuiContainer();
             detail.Initialize(bottomRes);
@@ -177,15 +177,15 @@ namespace Mellero.Engine
             // initialize states
             states = new MenuControllerState[] {
                 null,
-                new StateMainMenu(main, itemList, skillList, charaate, mainMenuItemCollection),
+                new StateMainMenu(main, itemList, skillList, heroBustUp, mainMenuItemCollection),
                 new StateItem(main, itemList, itemNum),
                 new StateItemTarget(main, itemList, itemNum, firstDigest),
-                new StateSkill(main, firstDigest, charaate, skillPreview, skillList),
-                new StateSkillList(main, firstDigest, charaate, skillPreview, skillList, skillDescription),
-                new StateSkillTarget(main, firstDigest, charaate, skillPreview, skillList, skillDescription, secondDigest, itemNum),
-                new StateEquipment(main, firstDigest, charaate, equipmentPreview, itemList),
-                new StateEquipmentList(main, firstDigest, charaate, equipmentPreview, itemList, equip, statusPreview),
-                new StateEquipmentItemList(main, firstDigest, charaate, itemList, equip, statusPreview, equipItemList),
+                new StateSkill(main, firstDigest, heroBustUp, skillPreview, skillList),
+                new StateSkillList(main, firstDigest, heroBustUp, skillPreview, skillList, skillDescription),
+                new StateSkillTarget(main, firstDigest, heroBustUp, skillPreview, skillList, skillDescription, secondDigest, itemNum),
+                new StateEquipment(main, firstDigest, heroBustUp, equipmentPreview, itemList),
+                new StateEquipmentList(main, firstDigest, heroBustUp, equipmentPreview, itemList, equip, statusPreview),
+                new StateEquipmentItemList(main, firstDigest, heroBustUp, itemList, equip, statusPreview, equipItemList),
                 new StateMember(main, changeMemberWindow),
                 new StateDictionary(main, dicsel, dicdes),
                 new StateMap(this.Parent.owner, main, mapWindow),
@@ -205,13 +205,13 @@ namespace Mellero.Engine
         private void initializeMainRes(CommonWindow.ParamSet mainRes)
         {
             var catalog = this.Parent.owner.catalog;
-            var gameSettings = this.gs.menuSettings;
+            var menuSettings = this.gs.menuSettings;
             // Relese texture
             if (mainWinRes != null) { Graphics.UnloadImage(mainWinRes); mainWinRes = null; }
             if (mainSelRes != null) { Graphics.UnloadImage(mainSelRes); mainSelRes = null; }
             if (mainUnselRes != null) { Graphics.UnloadImage(mainUnselRes); mainUnselRes = null; }
 
-            foreach (var item in gameSettings.items)
+            foreach (var item in menuSettings.items)
             {
                 var type = item.itemType;
                 if (type == MenuSettings.MenuItem.ItemType.RootWindow)
@@ -232,13 +232,13 @@ namespace Mellero.Engine
         private void initializeBottomRes(CommonWindow.ParamSet bottomRes)
         {
             var catalog = this.Parent.owner.catalog;
-            var gameSettings = this.gs.menuSettings;
+            var menuSettings = this.gs.menuSettings;
             // Relese texture
             if (bottomWinRes != null) { Graphics.UnloadImage(bottomWinRes); bottomWinRes = null; }
             if (bottomSelRes != null) { Graphics.UnloadImage(bottomSelRes); bottomSelRes = null; }
             if (bottomUnselRes != null) { Graphics.UnloadImage(bottomUnselRes); bottomUnselRes = null; }
 
-            foreach (var item in gameSettings.items)
+            foreach (var item in menuSettings.items)
             {
                 var type = item.itemType;
                 if (type == MenuSettings.MenuItem.ItemType.LongExplanationWindow)
