@@ -103,9 +103,9 @@ namespace Mellero.Engine
             {
                 this.drawable = (maximumContent > menuItem.containerIndex);
             }
-            foreach (AbstractRenderObject config in this.Children)
+            foreach (AbstractRenderObject child in this.Children)
             {
-                config.ConfigureContentProperty(maximumContent);
+                child.ConfigureContentProperty(maximumContent);
             }
         }
 

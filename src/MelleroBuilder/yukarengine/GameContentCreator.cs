@@ -4098,9 +4098,9 @@ namespace Mellero.Engine {
                             var preview = this.catalog.getFilteredItemList(typeof(Cast), true);
                             ret = (preview.Count > 0) ? preview[0].Name : "CurrentReserveName";
                         } else {
-                            var reserves = gameContent?.Reserve;
-                            if (reserves != null) {
-                                ret = gameMain.data.party.getHeroName(reserves.rom.guId);
+                            var reserve = gameContent?.Reserve;
+                            if (reserve != null) {
+                                ret = gameMain.data.party.getHeroName(reserve.rom.guId);
                             }
                         }
                         break;
