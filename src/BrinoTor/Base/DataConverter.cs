@@ -81,7 +81,7 @@ namespace Mellero.Engine
             {
                 if (character.getDisplayType() == Character2DAnimSet.DisplayType.Animation)
                 {
-                    Action<Character2DAnimSet> test = anim =>
+                    Action<Character2DAnimSet> reorderStripFrames = anim =>
                     {
                         if (anim.directionType == Character2DAnimSet.DirectionType.Vertical)
                             return;
@@ -116,10 +116,10 @@ namespace Mellero.Engine
                         retStrip.Dispose();
                     };
 
-                    test(character);
+                    reorderStripFrames(character);
                     foreach (Character2DAnimSet animObj in character.subItemList)
                     {
-                        test(animObj);
+                        reorderStripFrames(animObj);
                     }
                 }
             }
