@@ -1266,7 +1266,7 @@ namespace Mellero.Engine {
 					}
 					var t = "";
 					if(skillTmpList.Count > 0) {
-						var isZenkaku = false;
+						var needsComma = false;
 						var skillCount = 0;
 						for (var i = 0; i < skillTmpList.Count; ++i) {
 							var itemCpy = catalog.getItemFromGuid(skillTmpList[i].skill);
@@ -1274,14 +1274,14 @@ namespace Mellero.Engine {
 								t += "...";
 								break;
 							}
-							if (isZenkaku && itemCpy != null) {
+							if (needsComma && itemCpy != null) {
 								t += ",";
 							}
-							isZenkaku = false;
+							needsComma = false;
 							if (itemCpy != null) {
 								var textCpy = itemCpy.name;
 								t += textCpy;
-								isZenkaku = true;
+								needsComma = true;
 								skillCount++;
 							}
 						}
@@ -1308,7 +1308,7 @@ namespace Mellero.Engine {
 					}
 					var t = "";
 					if (skillTmpList.Count > 0) {
-						var isZenkaku = false;
+						var needsComma = false;
 						var skillCount = 0;
 						for (var i = 0; i < skillTmpList.Count; ++i) {
 							var itemCpy = catalog.getItemFromGuid(skillTmpList[i].skill);
@@ -1316,14 +1316,14 @@ namespace Mellero.Engine {
 								t += "...";
 								break;
 							}
-							if (isZenkaku && itemCpy != null) {
+							if (needsComma && itemCpy != null) {
 								t += ",";
 							}
-							isZenkaku = false;
+							needsComma = false;
 							if (itemCpy != null) {
 								var textCpy = itemCpy.name;
 								t += textCpy;
-								isZenkaku = true;
+								needsComma = true;
 								skillCount++;
 							}
 						}
@@ -1348,7 +1348,7 @@ namespace Mellero.Engine {
 					}
 					var t = "";
 					if (skillTmpList.Count > 0) {
-						var isZenkaku = false;
+						var needsComma = false;
 						var skillCount = 0;
 						for (var i = 0; i < skillTmpList.Count; i++) {
 							var itemCpy = catalog.getItemFromGuid(skillTmpList[i].skill);
@@ -1356,14 +1356,14 @@ namespace Mellero.Engine {
 								t += "...";
 								break;
 							}
-							if (isZenkaku && itemCpy != null) {
+							if (needsComma && itemCpy != null) {
 								t += ",";
 							}
-							isZenkaku = false;
+							needsComma = false;
 							if (itemCpy != null) {
 								var textCpy = itemCpy.name;
 								t += textCpy;
-								isZenkaku = true;
+								needsComma = true;
 								skillCount++;
 							}
 						}
@@ -1398,7 +1398,7 @@ namespace Mellero.Engine {
 					}
 					var t = "";
 					if (itemTmpList.Count > 0) {
-						var isZenkaku = false;
+						var needsComma = false;
 						var itemCount = 0;
 						for (var i = 0; i < itemTmpList.Count; ++i) {
 							var itemCpy = catalog.getItemFromGuid(itemTmpList[i].item);
@@ -1406,14 +1406,14 @@ namespace Mellero.Engine {
 								t += "...";
 								break;
 							}
-							if (isZenkaku && itemCpy != null) {
+							if (needsComma && itemCpy != null) {
 								t += ",";
 							}
-							isZenkaku = false;
+							needsComma = false;
 							if (itemCpy != null) {
 								var textCpy = itemCpy.name;
 								t += textCpy;
-								isZenkaku = true;
+								needsComma = true;
 								itemCount++;
 							}
 						}
@@ -1442,7 +1442,7 @@ namespace Mellero.Engine {
 					}
 					var t = "";
 					if (itemTmpList.Count > 0) {
-						var isZenkaku = false;
+						var needsComma = false;
 						var itemCount = 0;
 						for (var i = 0; i < itemTmpList.Count; ++i) {
 							var itemCpy = catalog.getItemFromGuid(itemTmpList[i].item);
@@ -1450,14 +1450,14 @@ namespace Mellero.Engine {
 								t += "...";
 								break;
 							}
-							if (isZenkaku && itemCpy != null) {
+							if (needsComma && itemCpy != null) {
 								t += ",";
 							}
-							isZenkaku = false;
+							needsComma = false;
 							if (itemCpy != null) {
 								var textCpy = itemCpy.name;
 								t += textCpy;
-								isZenkaku = true;
+								needsComma = true;
 								itemCount++;
 							}
 						}
@@ -1484,7 +1484,7 @@ namespace Mellero.Engine {
 					}
 					var t = "";
 					if (itemTmpList.Count > 0) {
-						var isZenkaku = false;
+						var needsComma = false;
 						var itemCount = 0;
 						for (var i = 0; i < itemTmpList.Count; ++i) {
 							var itemCpy = catalog.getItemFromGuid(itemTmpList[i].item);
@@ -1492,14 +1492,14 @@ namespace Mellero.Engine {
 								t += "...";
 								break;
 							}
-							if (isZenkaku && itemCpy != null) {
+							if (needsComma && itemCpy != null) {
 								t += ",";
 							}
-							isZenkaku = false;
+							needsComma = false;
 							if (itemCpy != null) {
 								var textCpy = itemCpy.name;
 								t += textCpy;
-								isZenkaku = true;
+								needsComma = true;
 								itemCount++;
 							}
 						}
@@ -1681,7 +1681,7 @@ namespace Mellero.Engine {
 						}
 						var t = "";
 						if (skillTmpList.Count > 0) {
-							var isZenkaku = false;
+							var needsComma = false;
 							var skillCount = 0;
 							for (var i = 0; i < skillTmpList.Count; ++i) {
 								var itemCpy = catalog.getItemFromGuid(skillTmpList[i].skill);
@@ -1689,14 +1689,14 @@ namespace Mellero.Engine {
 									t += "...";
 									break;
 								}
-								if (isZenkaku && itemCpy != null) {
+								if (needsComma && itemCpy != null) {
 									t += ",";
 								}
-								isZenkaku = false;
+								needsComma = false;
 								if (itemCpy != null) {
 									var textCpy = itemCpy.name;
 									t += textCpy;
-									isZenkaku = true;
+									needsComma = true;
 									skillCount++;
 								}
 							}
@@ -1724,7 +1724,7 @@ namespace Mellero.Engine {
 						}
 						var t = "";
 						if (skillTmpList.Count > 0) {
-							var isZenkaku = false;
+							var needsComma = false;
 							var skillCount = 0;
 							for (var i = 0; i < skillTmpList.Count; i++) {
 								var itemCpy = catalog.getItemFromGuid(skillTmpList[i].skill);
@@ -1732,14 +1732,14 @@ namespace Mellero.Engine {
 									t += "...";
 									break;
 								}
-								if (isZenkaku && itemCpy != null) {
+								if (needsComma && itemCpy != null) {
 									t += ",";
 								}
-								isZenkaku = false;
+								needsComma = false;
 								if (itemCpy != null) {
 									var textCpy = itemCpy.name;
 									t += textCpy;
-									isZenkaku = true;
+									needsComma = true;
 									skillCount++;
 								}
 							}
@@ -1771,7 +1771,7 @@ namespace Mellero.Engine {
 						}
 						var t = "";
 						if (itemTmpList.Count > 0) {
-							var isZenkaku = false;
+							var needsComma = false;
 							var itemCount = 0;
 							for (var i = 0; i < itemTmpList.Count; ++i) {
 								var itemCpy = catalog.getItemFromGuid(itemTmpList[i].item);
@@ -1779,14 +1779,14 @@ namespace Mellero.Engine {
 									t += "...";
 									break;
 								}
-								if (isZenkaku && itemCpy != null) {
+								if (needsComma && itemCpy != null) {
 									t += ",";
 								}
-								isZenkaku = false;
+								needsComma = false;
 								if (itemCpy != null) {
 									var textCpy = itemCpy.name;
 									t += textCpy;
-									isZenkaku = true;
+									needsComma = true;
 									itemCount++;
 								}
 							}
@@ -1816,7 +1816,7 @@ namespace Mellero.Engine {
 						}
 						var t = "";
 						if (itemTmpList.Count > 0) {
-							var isZenkaku = false;
+							var needsComma = false;
 							var itemCount = 0;
 							for (var i = 0; i < itemTmpList.Count; ++i) {
 								var itemCpy = catalog.getItemFromGuid(itemTmpList[i].item);
@@ -1824,14 +1824,14 @@ namespace Mellero.Engine {
 									t += "...";
 									break;
 								}
-								if (isZenkaku && itemCpy != null) {
+								if (needsComma && itemCpy != null) {
 									t += ",";
 								}
-								isZenkaku = false;
+								needsComma = false;
 								if (itemCpy != null) {
 									var textCpy = itemCpy.name;
 									t += textCpy;
-									isZenkaku = true;
+									needsComma = true;
 									itemCount++;
 								}
 							}
