@@ -3916,7 +3916,7 @@ namespace Mellero.Engine {
                             var cast = gameContent.Cast;
                             if (cast != null) {
                                 if (findedCasts.Contains(cast.guId)) {
-                                    var player = cast as Cast;
+                                    var player = cast;
                                     List <SkillInfo>skills = new List<SkillInfo>();
                                     foreach (var skill in player.availableSkills) {
                                         skills.Add(skill);
@@ -4006,7 +4006,7 @@ namespace Mellero.Engine {
                             var cast = gameContent.Cast;
                             if (cast != null) {
                                 if (findedCasts.Contains(cast.guId)) {
-                                    var player = cast as Cast;
+                                    var player = cast;
                                     List<DropInfo> drops = new List<DropInfo>();
                                     foreach (var dropItem in player.dropItems) {
                                         if (this.catalog.getItemFromGuid(dropItem.item) != null) {
