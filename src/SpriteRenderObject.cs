@@ -54,7 +54,6 @@ namespace Mellero.Engine
 
             if (menuItem != null)
             {
-                origin = menuItem.origin;
                 NSpriteSet spriteSet = catalog.getItemFromGuid<NSpriteSet>(menuItem.animationSpriteId);
 
                 if (spriteSet != null)
