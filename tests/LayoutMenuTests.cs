@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Mellero.Common.Rom;
 using Mellero.Engine;
 using Xunit;
 
@@ -42,6 +45,24 @@ namespace Mellero.Tests
             Assert.Null(game.data.party.Players[0].equipments[0]);
             Assert.Equal(2, game.data.party.GetItemNum(new Guid("00000000-0000-0000-0000-000000000302"), false));
             Assert.True(menu.isVisible());
+        }
+
+        [Fact]
+        public void AnItemTheHeroCannotEquipIsGreyedOnItsOwnRow()
+        {
+            GameMain game;
+            string output;
+            var sword = new Guid("00000000-0000-0000-0000-000000000302");
+            var menu = Run("Z\nZ\n", out game, out output, g => g.catalog.getItemFromGuid<NItem>(sword).availableCasts.Add(Guid.NewGuid()));
+
+            // the stand-in prints no colour: read the colour that each row's text is drawn in
+            var textRenderer = typeof(RenderPanel).GetField("textRenderer", BindingFlags.NonPublic | BindingFlags.Instance);
+            var overrideRenderColor = typeof(AbstractRenderObject).GetField("overrideRenderColor", BindingFlags.NonPublic | BindingFlags.Instance);
+            var greyedRows = menu.GetMenuControllerState(MenuSettings.MenuItem.ActionTypes.EQUIPMENT_ITEM).LayoutDrawer.getRenderObjects()
+                .OfType<MenuSubContainer>().Where(row => row.Children.Any(x => overrideRenderColor.GetValue(textRenderer.GetValue(x)) != null)).Select(row => row.MenuIndex);
+            // row 0 is (Remove), row 1 the sword
+            Assert.Contains("(Remove)", output);
+            Assert.Equal(new[] { 1 }, greyedRows);
         }
 
         [Fact]

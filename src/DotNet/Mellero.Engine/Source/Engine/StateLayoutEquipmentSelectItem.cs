@@ -57,8 +57,8 @@ namespace Mellero.Engine
 					{
 						this.renderStatus.indices.Add(j);
 					}
-					j++;
 				}
+				j++;
 			}
 			LayoutDrawer.ChangeSubMenuContainerRenderStatus(this.renderStatus);
 			LayoutDrawer.ConfigureContentProperty(this.items.Count);
