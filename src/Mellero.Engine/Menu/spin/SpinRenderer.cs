@@ -270,7 +270,7 @@ namespace Mellero.Engine
             if(this.backgroundTexture != null)
             {
                 var destRect = new Rectangle((int)(pos.X), (int)(pos.Y), (int)size.X, (int)size.Y);
-                var srcRect = new Rectangle(0, 0, Graphics.GetImageWidth(this.backgroundTexture), Graphics.GetImageWidth(this.backgroundTexture));
+                var srcRect = new Rectangle(0, 0, Graphics.GetImageWidth(this.backgroundTexture), Graphics.GetImageHeight(this.backgroundTexture));
                 Graphics.DrawImage(this.backgroundTexture, destRect, srcRect, 0, tmpFontColor, 1);
             }
             //左ボタン表示
