@@ -50,6 +50,18 @@ namespace Mellero.Tests
         }
 
         [Fact]
+        public void TheMenuItemFileMakesPartyBestiaryAndWorldMapEntries()
+        {
+            PlayerStartTests.NewGame();   // the game folder becomes the current directory
+            File.WriteAllText(MenuItemCollectionCreatorWithXml.XmlPath, "<menuitems>" + string.Concat(new[] { "MEMBER", "DICTIONARY", "MAP" }.Select(type =>
+                "<menuitem><position_x>0</position_x><position_y>0</position_y><width>160</width><height>40</height><type>" + type + "</type></menuitem>")) + "</menuitems>");
+
+            var entries = new MenuItemCollectionCreatorWithXml().Create().MenuItemCollection.GetMenuItems(true);
+
+            Assert.Equal(new[] { MenuControllerBase.State.MEMBER, MenuControllerBase.State.DICTIONARY, MenuControllerBase.State.MAP }, entries.Select(x => (MenuControllerBase.State)x.Select.State).ToArray());
+        }
+
+        [Fact]
         public void TheExplanationWindowOfTheMenuSettingsShowsWithTheMenu()
         {
             string output;

@@ -37,6 +37,15 @@ namespace Mellero.Engine
                 case "CLOSE":
                     result = new MenuItem.SelectTypeClose(engineGs.glossary.close);
                     break;
+                case "MEMBER":
+                    result = new MenuItem.SelectTypeMember(engineGs.glossary.member);
+                    break;
+                case "DICTIONARY":
+                    result = new MenuItem.SelectTypeDictionary(engineGs.glossary.dictionary);
+                    break;
+                case "MAP":
+                    result = new MenuItem.SelectTypeMap(engineGs.glossary.map);
+                    break;
                 default:
                     result = new MenuItem.SelectTypeUnknown("Unknown");
                     break;
