@@ -10,6 +10,8 @@ namespace Mellero.Tests
 {
     public class LayoutMenuTests
     {
+        static readonly Guid Sword = new Guid("00000000-0000-0000-0000-000000000302");
+
         // 見本のゲームを新しく始め，マップシーンの上でレイアウトメニューを開いて keys で動かす
         static LayoutMenuController Run(string keys, out GameMain game, out string output, Action<GameMain> prepare = null)
         {
@@ -43,7 +45,7 @@ namespace Mellero.Tests
             Assert.Contains("(Remove)", output);
             Assert.Contains("Weapon: ---", output);
             Assert.Null(game.data.party.Players[0].equipments[0]);
-            Assert.Equal(2, game.data.party.GetItemNum(new Guid("00000000-0000-0000-0000-000000000302"), false));
+            Assert.Equal(2, game.data.party.GetItemNum(Sword, false));
             Assert.True(menu.isVisible());
         }
 
@@ -52,8 +54,7 @@ namespace Mellero.Tests
         {
             GameMain game;
             string output;
-            var sword = new Guid("00000000-0000-0000-0000-000000000302");
-            var menu = Run("Z\nZ\n", out game, out output, g => g.catalog.getItemFromGuid<NItem>(sword).availableCasts.Add(Guid.NewGuid()));
+            var menu = Run("Z\nZ\n", out game, out output, g => g.catalog.getItemFromGuid<NItem>(Sword).availableCasts.Add(Guid.NewGuid()));
 
             // the stand-in prints no colour: read the colour that each row's text is drawn in
             var textRenderer = typeof(RenderPanel).GetField("textRenderer", BindingFlags.NonPublic | BindingFlags.Instance);
